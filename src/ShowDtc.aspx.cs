@@ -1,0 +1,169 @@
+using System;
+using System.Configuration;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace GarviVan
+{
+    public partial class ShowDtc : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                if (Session["id"] == null)
+                {
+                    Response.Redirect("login.aspx");
+                }
+                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Service")
+                {
+                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                    Response.Redirect("login.aspx");
+                    
+                    
+                }
+            }
+            this.BindGrid();
+        }
+
+        private void BindGrid()
+        {
+            using (SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
+            {
+                SqlCommand cmd = new SqlCommand("GetEscanDTCDetails", con); 
+                if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
+                {
+                    cmd = new SqlCommand("GetEscanDTCDetailsOnVin", con);
+                    cmd.Parameters.AddWithValue("@Vin", txtSearch.Text.Trim());
+                }
+                else if (!string.IsNullOrEmpty(txtSearchWorkshop.Text.Trim()))
+                {
+                    cmd = new SqlCommand("GetEscanDTCDetailsOnUserId", con);
+                    cmd.Parameters.AddWithValue("@WorkshopId", txtSearchWorkshop.Text.Trim().ToString());
+                }
+                using (SqlDataAdapter sda = new SqlDataAdapter())
+                {
+                    cmd.CommandType = CommandType.StoredProcedure;
+                    sda.SelectCommand = cmd;
+                    using (DataTable dt = new DataTable())
+                    {
+                        sda.Fill(dt);
+
+                        GridView1.DataSource = dt;
+                        GridView1.DataBind();
+                    }
+                }
+            }
+        }
+
+
+        protected void OnPaging(object sender, GridViewPageEventArgs e)
+        {
+            GridView1.PageIndex = e.NewPageIndex;
+            this.BindGrid();
+        }
+
+        protected void txtSearch_TextChanged(object sender, EventArgs e)
+        {
+            using (SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
+            {
+                using (SqlCommand cmd = new SqlCommand("GetEscanDTCDetailsOnVin", con))
+                {
+                    using (SqlDataAdapter sda = new SqlDataAdapter())
+                    {
+                        cmd.CommandType = CommandType.StoredProcedure;
+                        cmd.Parameters.AddWithValue("@Vin", txtSearch.Text.Trim().ToString());
+                        cmd.Connection = con;
+                        sda.SelectCommand = cmd;
+                        using (DataTable dt = new DataTable())
+                        {
+                            sda.Fill(dt);
+
+                            GridView1.DataSource = dt;
+                            GridView1.DataBind();
+                        }
+                    }
+                }
+            }
+        }
+
+        protected void Button_date_data_Click(object sender, EventArgs e)
+        {
+            using (SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
+            {
+                try
+                {
+                    SqlCommand cmd = new SqlCommand("GetEscanDTCByDate", con);
+                    cmd.CommandType = CommandType.StoredProcedure;
+                    cmd.Parameters.AddWithValue("@p_from_date1", txtdtp1.Text.Trim());
+                    cmd.Parameters.AddWithValue("@p_to_date1", txtdtp2.Text.Trim());
+                    cmd.CommandTimeout = 0;
+                    SqlDataAdapter objAD = new SqlDataAdapter();
+                    DataTable objdt = new DataTable();
+                    objAD.SelectCommand = cmd;
+
+                    objAD.Fill(objdt);
+                    GridView1.DataSource = objdt;
+                    GridView1.DataBind();
+                }
+                catch (Exception)
+                {
+                    throw;
+                }
+            }
+
+        }
+
+
+      
+
+        protected void datepicker1_SelectionChanged(object sender, EventArgs e)
+        {
+            txtdtp1.Text = datepicker1.SelectedDate.ToShortDateString();
+            datepicker1.Visible = false;
+        }
+
+        protected void datepicker2_SelectionChanged(object sender, EventArgs e)
+        {
+            txtdtp2.Text = datepicker2.SelectedDate.ToShortDateString();
+            datepicker2.Visible = false;
+        }
+
+        protected void lnkpickdate1_Click(object sender, EventArgs e)
+        {
+            datepicker1.Visible = true;
+        }
+
+        protected void lnkpickdate2_Click(object sender, EventArgs e)
+        {
+            datepicker2.Visible = true;
+        }
+
+        protected void txtSearchWorkshop_TextChanged(object sender, EventArgs e)
+        {
+            using (SqlConnection con = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
+            {
+                using (SqlCommand cmd = new SqlCommand("GetEscanDTCDetailsOnUserId", con))
+                {
+                    using (SqlDataAdapter sda = new SqlDataAdapter())
+                    {
+                        cmd.CommandType = CommandType.StoredProcedure;
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearchWorkshop.Text.Trim().ToString());
+                        cmd.Connection = con;
+                        sda.SelectCommand = cmd;
+                        using (DataTable dt = new DataTable())
+                        {
+                            sda.Fill(dt);
+
+                            GridView1.DataSource = dt;
+                            GridView1.DataBind();
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Configuration;
+using System.Data.SqlClient;
+using OfficeOpenXml;
+using System.IO;
+using System.Diagnostics;
+using System.Text.RegularExpressions;
+
+namespace GarviVan
+{
+    public partial class add_employee_details_via_excel : System.Web.UI.Page
+    {
+        SqlConnection sqlConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString);
+        private static string[] arr = new string[14];
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                string script = "$(document).ready(function () { $('[id*=btnAddDealer]').click(); });";
+                ClientScript.RegisterStartupScript(this.GetType(), "load", script, true);
+            }
+        }
+
+        protected void btnAddDealer_Click1(object sender, EventArgs e)
+        {
+
+
+            if (FileUploadProduct.HasFile)
+            {
+                int j=0;
+                try
+                {
+                    ////Open connection
+                    sqlConnection.Open();
+                    string pathToExcelFile = Server.MapPath(".") + "\\" + Path.ChangeExtension(Path.GetFileName(FileUploadProduct.FileName), ".xlsx");
+                    FileUploadProduct.SaveAs(pathToExcelFile);
+
+                    OfficeOpenXml.ExcelPackage.LicenseContext =LicenseContext.NonCommercial;
+
+                    ExcelPackage excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
+                    ExcelWorksheet ws = excelPackage.Workbook.Worksheets[1];
+                    for (var row = ws.Dimension.Start.Row; row <= ws.Dimension.End.Row; row++)
+                    {
+                        for (var col = ws.Dimension.Start.Column; col <= 11; col++)
+                        {
+                            try
+                            {
+                                var value = ws.Cells[row, col].Value;
+                                if (value != null)
+                                {
+                                    arr[col - 1] = value.ToString().Trim();
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                arr[col - 1] = " ";
+                                System.Diagnostics.Debug.Print("Error:" + ex.ToString());
+                            }
+                        }
+
+                        try
+                        {
+                            var pattern = @"\d{10}";
+                            var regex = new Regex(pattern);
+                            var match = regex.Match(arr[3]);
+
+                            if (match.Success)
+                            {
+                                if (IsValidEmail(arr[4]) == true)
+                                {
+                                    ////INSERT into employee table
+                                    SqlCommand addressCmd = new SqlCommand("InsertEmployeeDetails", sqlConnection);
+                                    addressCmd.CommandType = System.Data.CommandType.StoredProcedure;
+                                    addressCmd.Parameters.AddWithValue("@EmployeeId", arr[1]);
+                                    addressCmd.Parameters.AddWithValue("@EmployeeName", arr[2]);
+                                    addressCmd.Parameters.AddWithValue("@MobileNo", arr[3]);
+                                    addressCmd.Parameters.AddWithValue("@EmailId", arr[4]);
+                                    addressCmd.Parameters.AddWithValue("@Country", "");
+                                    addressCmd.Parameters.AddWithValue("@Location", "");
+                                    addressCmd.Parameters.AddWithValue("@State", "");
+                                    addressCmd.Parameters.AddWithValue("@Address", "");
+
+                                    j = addressCmd.ExecuteNonQuery();
+                                }
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                        }
+                    }
+
+                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Employee Details Uploaded Successfully')", true);
+
+                    ws.Dispose();
+                    excelPackage.Dispose();
+                }
+                catch (Exception ex)
+                {
+                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('error')", true);
+
+                }
+                finally
+                {
+                    sqlConnection.Close();
+                }
+            }
+        }
+
+        private bool IsValidEmail(string email)
+        {
+            try
+            {
+                System.Net.Mail.MailAddress addr = new System.Net.Mail.MailAddress(email);
+                return (addr.Address == email);
+            }
+            catch
+            {
+                return false;
+            }
+        }
+    }
+
+}

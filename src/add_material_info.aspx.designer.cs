@@ -1,0 +1,10 @@
+namespace GarviVan
+{
+    public partial class add_material_info
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl option;
+        protected global::System.Web.UI.WebControls.LinkButton LinkButton1;
+        protected global::System.Web.UI.WebControls.FileUpload FileUploadProduct;
+        protected global::System.Web.UI.WebControls.Button btnAddMaterial;
+    }
+}

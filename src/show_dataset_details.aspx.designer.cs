@@ -1,0 +1,7 @@
+namespace GarviVan
+{
+    public partial class show_dataset_details
+    {
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+    }
+}

@@ -1,0 +1,8 @@
+namespace GarviVan
+{
+    public partial class show_domestic_workshop
+    {
+        protected global::System.Web.UI.WebControls.TextBox txtSearch;
+        protected global::System.Web.UI.WebControls.GridView GridView1;
+    }
+}
