@@ -15,7 +15,6 @@ using System.Web.Security;
 using System.Web.UI.WebControls.WebParts;
 using System.Security.Policy;
 using System.Security.Cryptography;
-using Microsoft.Ajax.Utilities;
 using System.Net.Mail;
 using System.Runtime.Remoting.Contexts;
 using System.Web.UI.WebControls.Expressions;

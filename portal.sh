@@ -1,0 +1,74 @@
+#!/usr/bin/env bash
+# The portal's start, stop and test commands.
+#   ./portal.sh start   builds everything, starts MariaDB, the stand-ins, fastcgi-mono-server4 and nginx
+#   ./portal.sh stop    stops them
+#   ./portal.sh test    starts everything on a fresh database, runs the tests, stops
+set -eu
+ROOT=$(cd "$(dirname "$0")" && pwd)
+cd "$ROOT"
+SQL_PORT=14330
+DB_PORT=3307
+
+build() {
+    dotnet build src/GarviVan.csproj -nologo -v q
+    dotnet build stubs/SqlServerStandIn -c Release -nologo -v q
+}
+
+wait_port() {
+    for _ in $(seq 1 120); do
+        (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null && return 0
+        sleep 0.5
+    done
+    echo "nothing answers on 127.0.0.1:$1" >&2
+    return 1
+}
+
+start() {
+    STATE=$ROOT/.run/$1
+    mkdir -p "$STATE"
+    build
+    if [ ! -d "$STATE/mysql" ]; then
+        mariadb-install-db --no-defaults --datadir="$STATE/mysql" --auth-root-authentication-method=normal \
+            --skip-test-db > "$STATE/mysql-install.log"
+    fi
+    mariadbd --no-defaults --datadir="$STATE/mysql" --socket="$STATE/mysql.sock" --port=$DB_PORT \
+        --bind-address=127.0.0.1 --user="$(whoami)" --pid-file="$STATE/mysql.pid" \
+        --log-error="$STATE/mysql.err" < /dev/null > /dev/null 2>&1 &
+    echo $! > "$ROOT/.run/pids"
+    wait_port $DB_PORT
+    mariadb --socket="$STATE/mysql.sock" -uroot < db/schema.sql
+    dotnet stubs/SqlServerStandIn/bin/Release/net10.0/SqlServerStandIn.dll $SQL_PORT \
+        "Server=127.0.0.1;Port=$DB_PORT;User ID=root;Database=garvivan" < /dev/null > "$STATE/sqlserver-standin.log" 2>&1 &
+    echo $! >> "$ROOT/.run/pids"
+    (cd src && MONO_IOMAP=all exec fastcgi-mono-server4 --applications=/:"$ROOT/src" \
+        --socket=tcp:127.0.0.1:9000 < /dev/null > "$STATE/fastcgi.log" 2>&1) &
+    echo $! >> "$ROOT/.run/pids"
+    mkdir -p .run/nginx-body .run/nginx-fastcgi .run/nginx-proxy
+    nginx -p "$ROOT" -c conf/nginx.conf < /dev/null > /dev/null 2>&1 &
+    echo $! >> "$ROOT/.run/pids"
+    wait_port $SQL_PORT
+    wait_port 9000
+    wait_port 8080
+    echo "The portal runs at http://127.0.0.1:8080/login.aspx"
+}
+
+stop() {
+    [ -f .run/pids ] || return 0
+    pkill -f "fastcgi-mono-server4.exe --applications=/:$ROOT/src" || true
+    while read -r pid; do kill "$pid" 2>/dev/null || true; done < .run/pids
+    rm -f .run/pids
+    sleep 2
+}
+
+case "${1:-}" in
+    start) stop; start site ;;
+    stop) stop ;;
+    test)
+        stop
+        rm -rf .run/test
+        start test
+        trap stop EXIT
+        dotnet test tests/Portal.Tests -nologo
+        ;;
+    *) echo "usage: $0 start|stop|test" >&2; exit 2 ;;
+esac

@@ -1,0 +1,90 @@
+namespace Portal.Tests;
+
+public class UserTests
+{
+    static async Task<Browser> AddUserPage(string userName, string password)
+    {
+        var browser = await Browser.SignIn("Admin");
+        await browser.Get("add_user.aspx");
+        browser.Set("name", "Test User").Set("username", userName).Set("password", password).Set("Select1", "Service");
+        await browser.Click("btnAddUSer");
+        return browser;
+    }
+
+    [Fact]
+    public async Task AddUser()
+    {
+        var user = Db.Unique("add");
+        var browser = await AddUserPage(user, "Good@123");
+        Assert.Equal("success: User details added successfully.", browser.Toastr);
+        Assert.Equal("Service", Db.Scalar("SELECT role FROM login_user WHERE user_name = @p0", user));
+    }
+
+    [Fact]
+    public async Task AddUserRefusesWeakPasswordAndTakenName()
+    {
+        var user = Db.Unique("weak");
+        foreach (var weak in new[] { "Ab1@", "alllower1@", "NoDigits@", "NoSpecial12" })
+        {
+            var browser = await AddUserPage(user, weak);
+            Assert.Equal("error: Failed, Please try again.", browser.Toastr);
+        }
+        Assert.Null(Db.Scalar("SELECT id FROM login_user WHERE user_name = @p0", user));
+
+        var taken = await AddUserPage("admin", "Good@123");
+        Assert.StartsWith("error: Username already exists", taken.Toastr);
+    }
+
+    static async Task<Browser> SearchUser(string user)
+    {
+        var browser = await Browser.SignIn("Admin");
+        await browser.Get("show_user.aspx");
+        await browser.Change("txtSearch", user);
+        return browser;
+    }
+
+    [Fact]
+    public async Task ListAndSearchUsers()
+    {
+        string first = Db.Unique("list"), second = Db.Unique("list");
+        foreach (var user in new[] { first, second })
+            Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Listed', @p0, 'Test@123', 'Plant')", user);
+        var browser = await Browser.SignIn("Admin");
+        await browser.Get("show_user.aspx");
+        Assert.Contains(first, browser.Html);
+        await browser.Change("txtSearch", second);
+        Assert.Contains(second, browser.Html);
+        Assert.DoesNotContain(first, browser.Html);
+    }
+
+    [Fact]
+    public async Task EditUserNameAndRole()
+    {
+        var user = Db.Unique("edit");
+        Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Before', @p0, 'Test@123', 'Plant')", user);
+        var browser = await SearchUser(user);
+        await browser.Link("Edit");
+        browser.Set("txtName", "After").Set("ddlRole", "Workshop");
+        await browser.Link("Update");
+        Assert.Equal("Workshop", Db.Scalar("SELECT role FROM login_user WHERE user_name = @p0 AND name = 'After'", user));
+    }
+
+    [Fact]
+    public async Task DeleteUser()
+    {
+        var user = Db.Unique("del");
+        Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Gone', @p0, 'Test@123', 'Plant')", user);
+        var browser = await SearchUser(user);
+        await browser.Link("Delete");
+        Assert.Null(Db.Scalar("SELECT id FROM login_user WHERE user_name = @p0", user));
+    }
+
+    [Fact]
+    public async Task PlantUserIsSentBackToLogin()
+    {
+        var browser = await Browser.SignIn("Plant");
+        await browser.Get("show_user.aspx");
+        Assert.Equal("login.aspx", browser.Page);
+        Assert.StartsWith("error: You donot have permission", browser.Toastr);
+    }
+}
