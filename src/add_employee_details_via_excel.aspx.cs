@@ -41,7 +41,7 @@ namespace GarviVan
                     OfficeOpenXml.ExcelPackage.LicenseContext =LicenseContext.NonCommercial;
 
                     ExcelPackage excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
-                    ExcelWorksheet ws = excelPackage.Workbook.Worksheets[1];
+                    ExcelWorksheet ws = excelPackage.Workbook.Worksheets[0];
                     for (var row = ws.Dimension.Start.Row; row <= ws.Dimension.End.Row; row++)
                     {
                         for (var col = ws.Dimension.Start.Column; col <= 11; col++)

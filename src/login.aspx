@@ -10,6 +10,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server"></asp:ScriptManager>
         <asp:TextBox ID="username" runat="server" placeholder="User name" required="required"></asp:TextBox>
         <asp:TextBox ID="password" runat="server" TextMode="Password" placeholder="Password" required="required"></asp:TextBox>
         <asp:Button ID="btnLogin1" runat="server" Text="Login" OnClick="btnLogin1_Click" />

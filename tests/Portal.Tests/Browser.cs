@@ -67,13 +67,16 @@ public class Browser
     // A __doPostBack of a control (calendar day, grid command, link button)
     public Task<string> Event(string id, string argument) => Post(Name(id), argument);
 
-    // A link of a grid row or a link button, found by its text
-    public Task<string> Link(string text)
+    // A link button or a grid command, found by its text (in the grid row that holds rowText, when given)
+    public Task<string> Link(string text, string rowText = null)
     {
-        var link = Regex.Match(Html, @"__doPostBack(?:\(|WithOptions\(new WebForm_PostBackOptions\()&#39;([^&]*)&#39;,\s*&#39;([^&]*)&#39;[^>]*>" + Regex.Escape(text) + "</a>");
+        var html = rowText == null ? Html : Regex.Match(Html, "<tr>(?:(?!</tr>).)*" + Regex.Escape(rowText) + ".*?</tr>", RegexOptions.Singleline).Value;
+        var link = Regex.Match(html, @"__doPostBack(?:\(|WithOptions\(new WebForm_PostBackOptions\()&#39;([^&]*)&#39;,\s*&#39;([^&]*)&#39;[^>]*>" + Regex.Escape(text) + "</a>");
         Assert.True(link.Success, "no link " + text);
         return Post(link.Groups[1].Value, link.Groups[2].Value);
     }
+
+    public string Value(string id) => Fields().GetValueOrDefault(Name(id), "");
 
     public string Name(string id)
     {
