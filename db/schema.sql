@@ -121,3 +121,108 @@ BEGIN
 END $$
 
 DELIMITER ;
+
+-- Workshops (domestic_workshop_registration, add_international_workshop, add_workshop_details_via_excel,
+-- show_domestic_workshop, show_international_workshop, show_workshop) with India's zones, states and cities
+CREATE TABLE IF NOT EXISTS ANDRSTATEZONE (
+    STATE_id INT PRIMARY KEY,
+    STATE VARCHAR(100) NOT NULL,
+    ZONE VARCHAR(50) NOT NULL
+);
+
+CREATE TABLE IF NOT EXISTS City_Name (
+    id INT PRIMARY KEY,
+    city_name VARCHAR(100) NOT NULL,
+    state_id INT NOT NULL
+);
+
+INSERT IGNORE INTO ANDRSTATEZONE (STATE_id, STATE, ZONE) VALUES
+    (1, 'Jammu and Kashmir', 'North'), (2, 'Himachal Pradesh', 'North'), (3, 'Punjab', 'North'), (4, 'Haryana', 'North'),
+    (5, 'Delhi', 'North'), (6, 'Rajasthan', 'North'), (7, 'Andhra Pradesh', 'South'), (8, 'Karnataka', 'South'),
+    (9, 'Kerala', 'South'), (10, 'Tamil Nadu', 'South'), (11, 'Telangana', 'South'), (12, 'Bihar', 'East'),
+    (13, 'Jharkhand', 'East'), (14, 'Odisha', 'East'), (15, 'West Bengal', 'East'), (16, 'Gujarat', 'West'),
+    (17, 'Maharashtra', 'West'), (18, 'Goa', 'West'), (19, 'Uttar Pradesh', 'Central'), (20, 'Uttarakhand', 'Central'),
+    (21, 'Madhya Pradesh', 'Central'), (22, 'Chhattisgarh', 'Central'), (23, 'Assam', 'North East'), (24, 'Arunachal Pradesh', 'North East'),
+    (25, 'Manipur', 'North East'), (26, 'Meghalaya', 'North East'), (27, 'Mizoram', 'North East'), (28, 'Nagaland', 'North East'),
+    (29, 'Sikkim', 'North East'), (30, 'Tripura', 'North East');
+
+INSERT IGNORE INTO City_Name (id, city_name, state_id) VALUES
+    (1, 'Srinagar', 1), (2, 'Jammu', 1), (3, 'Shimla', 2), (4, 'Dharamshala', 2), (5, 'Ludhiana', 3),
+    (6, 'Amritsar', 3), (7, 'Gurugram', 4), (8, 'Faridabad', 4), (9, 'New Delhi', 5), (10, 'Dwarka', 5),
+    (11, 'Jaipur', 6), (12, 'Jodhpur', 6), (13, 'Visakhapatnam', 7), (14, 'Vijayawada', 7), (15, 'Bengaluru', 8),
+    (16, 'Mysuru', 8), (17, 'Kochi', 9), (18, 'Thiruvananthapuram', 9), (19, 'Chennai', 10), (20, 'Coimbatore', 10),
+    (21, 'Hyderabad', 11), (22, 'Warangal', 11), (23, 'Patna', 12), (24, 'Gaya', 12), (25, 'Ranchi', 13),
+    (26, 'Jamshedpur', 13), (27, 'Bhubaneswar', 14), (28, 'Cuttack', 14), (29, 'Kolkata', 15), (30, 'Siliguri', 15),
+    (31, 'Ahmedabad', 16), (32, 'Surat', 16), (33, 'Mumbai', 17), (34, 'Pune', 17), (35, 'Panaji', 18),
+    (36, 'Margao', 18), (37, 'Lucknow', 19), (38, 'Kanpur', 19), (39, 'Dehradun', 20), (40, 'Haridwar', 20),
+    (41, 'Bhopal', 21), (42, 'Indore', 21), (43, 'Raipur', 22), (44, 'Bilaspur', 22), (45, 'Guwahati', 23),
+    (46, 'Dibrugarh', 23), (47, 'Itanagar', 24), (48, 'Tawang', 24), (49, 'Imphal', 25), (50, 'Churachandpur', 25),
+    (51, 'Shillong', 26), (52, 'Tura', 26), (53, 'Aizawl', 27), (54, 'Lunglei', 27), (55, 'Kohima', 28),
+    (56, 'Dimapur', 28), (57, 'Gangtok', 29), (58, 'Namchi', 29), (59, 'Agartala', 30), (60, 'Udaipur', 30);
+
+CREATE TABLE IF NOT EXISTS workshop (
+    workshop_id VARCHAR(50) PRIMARY KEY,
+    workshop_name VARCHAR(100) NOT NULL,
+    mobile_no VARCHAR(20),
+    email_id VARCHAR(100),
+    type VARCHAR(20) NOT NULL,
+    country VARCHAR(100),
+    zone VARCHAR(50),
+    state VARCHAR(100),
+    location VARCHAR(100),
+    address VARCHAR(255)
+);
+
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS EscanGetStateNameOnRegion $$
+CREATE PROCEDURE EscanGetStateNameOnRegion(IN Zone VARCHAR(50))
+BEGIN
+    SELECT s.STATE FROM ANDRSTATEZONE s WHERE s.ZONE = Zone ORDER BY s.STATE;
+END $$
+
+DROP PROCEDURE IF EXISTS InsertWorkshopDetails $$
+CREATE PROCEDURE InsertWorkshopDetails(IN Workshopid VARCHAR(50), IN WorkshopName VARCHAR(100), IN MobileNo VARCHAR(20), IN EmailId VARCHAR(100),
+    IN Type VARCHAR(20), IN Country VARCHAR(100), IN Location VARCHAR(100), IN Zone VARCHAR(50), IN State VARCHAR(100), IN Address VARCHAR(255))
+BEGIN
+    INSERT INTO workshop (workshop_id, workshop_name, mobile_no, email_id, type, country, location, zone, state, address)
+    VALUES (Workshopid, WorkshopName, MobileNo, EmailId, Type, Country, Location, Zone, State, Address);
+END $$
+
+DROP PROCEDURE IF EXISTS EscanGetAllWorkshopDetails $$
+CREATE PROCEDURE EscanGetAllWorkshopDetails()
+BEGIN
+    SELECT w.workshop_id, w.workshop_name, w.mobile_no, w.email_id, w.type, w.country, w.zone, w.state, w.location, w.address
+    FROM workshop w ORDER BY w.workshop_id;
+END $$
+
+DROP PROCEDURE IF EXISTS EscanGetWorkshopDetails $$
+CREATE PROCEDURE EscanGetWorkshopDetails(IN WorkshopId VARCHAR(50))
+BEGIN
+    SELECT w.workshop_id, w.workshop_name, w.mobile_no, w.email_id, w.type, w.country, w.zone, w.state, w.location, w.address
+    FROM workshop w WHERE w.workshop_id = WorkshopId;
+END $$
+
+DROP PROCEDURE IF EXISTS EscanGetWorkshopDetailsByType $$
+CREATE PROCEDURE EscanGetWorkshopDetailsByType(IN Type VARCHAR(20))
+BEGIN
+    SELECT w.workshop_id, w.workshop_name, w.mobile_no, w.email_id, w.type, w.country, w.zone, w.state, w.location, w.address
+    FROM workshop w WHERE w.type = Type ORDER BY w.workshop_id;
+END $$
+
+DROP PROCEDURE IF EXISTS UpdateWorkshopDetails $$
+CREATE PROCEDURE UpdateWorkshopDetails(IN WorkshopId VARCHAR(50), IN WorkshopName VARCHAR(100), IN MobileNo VARCHAR(20), IN EmailId VARCHAR(100),
+    IN Location VARCHAR(100), IN Country VARCHAR(100), IN Zone VARCHAR(50), IN State VARCHAR(100), IN Address VARCHAR(255))
+BEGIN
+    UPDATE workshop w SET w.workshop_name = WorkshopName, w.mobile_no = MobileNo, w.email_id = EmailId, w.location = Location,
+        w.country = Country, w.zone = Zone, w.state = State, w.address = Address
+    WHERE w.workshop_id = WorkshopId;
+END $$
+
+DROP PROCEDURE IF EXISTS DeleteWorkshopDetails $$
+CREATE PROCEDURE DeleteWorkshopDetails(IN WorkshopId VARCHAR(50))
+BEGIN
+    DELETE FROM workshop WHERE workshop.workshop_id = WorkshopId;
+END $$
+
+DELIMITER ;

@@ -44,7 +44,7 @@ namespace GarviVan
         {
             using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
             {
-                using (SqlCommand cmd = new SqlCommand("BelteroGetWorkshopDetailsByType", con))
+                using (SqlCommand cmd = new SqlCommand("EscanGetWorkshopDetailsByType", con))
                 {
                     cmd.Parameters.AddWithValue("@Type", "International");
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
@@ -65,7 +65,7 @@ namespace GarviVan
         {
             using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
             {
-                using (SqlCommand cmd = new SqlCommand("BelteroGetWorkshopDetails", con))
+                using (SqlCommand cmd = new SqlCommand("EscanGetWorkshopDetails", con))
                 {
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {

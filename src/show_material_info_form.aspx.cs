@@ -61,7 +61,7 @@ namespace GarviVan
                 else
                 {
                   
-                    using (SqlCommand cmd = new SqlCommand("BelteroGetToolDetailsBySerialNo", con))
+                    using (SqlCommand cmd = new SqlCommand("EscanGetToolDetailsBySerialNo", con))
                     {
                         using (SqlDataAdapter adapter = new SqlDataAdapter())
                         {
@@ -92,7 +92,7 @@ namespace GarviVan
         {
             using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
             {
-                using (SqlCommand cmd = new SqlCommand("BelteroGetToolDetailsBySerialNo", con))
+                using (SqlCommand cmd = new SqlCommand("EscanGetToolDetailsBySerialNo", con))
                 {
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
