@@ -226,3 +226,64 @@ BEGIN
 END $$
 
 DELIMITER ;
+
+-- Tools (add_material_info, show_material_info_form, edit_material_info); status 1 = active
+CREATE TABLE IF NOT EXISTS tool (
+    tool_serial_no VARCHAR(50) PRIMARY KEY,
+    status INT NOT NULL DEFAULT 1,
+    workshop_id VARCHAR(50),
+    permitted_activities VARCHAR(255),
+    created_on DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS EscanGetToolDetailsBySerialNo $$
+CREATE PROCEDURE EscanGetToolDetailsBySerialNo(IN ToolSerialNo VARCHAR(50))
+BEGIN
+    SELECT t.tool_serial_no, t.status, t.workshop_id, t.permitted_activities, t.created_on FROM tool t WHERE t.tool_serial_no = ToolSerialNo;
+END $$
+
+DROP PROCEDURE IF EXISTS EscanInsertToolDetails $$
+CREATE PROCEDURE EscanInsertToolDetails(IN ToolSerialNo VARCHAR(50), IN PermittedActivities VARCHAR(255))
+BEGIN
+    INSERT INTO tool (tool_serial_no, status, workshop_id, permitted_activities) VALUES (ToolSerialNo, 1, NULL, PermittedActivities);
+END $$
+
+DROP PROCEDURE IF EXISTS BelteroGetToolDetails $$
+CREATE PROCEDURE BelteroGetToolDetails()
+BEGIN
+    SELECT t.tool_serial_no, t.status, t.workshop_id, t.permitted_activities, t.created_on FROM tool t ORDER BY t.created_on DESC, t.tool_serial_no;
+END $$
+
+DROP PROCEDURE IF EXISTS EscanGetUnassignedToolDetails $$
+CREATE PROCEDURE EscanGetUnassignedToolDetails()
+BEGIN
+    SELECT t.tool_serial_no FROM tool t WHERE t.workshop_id IS NULL ORDER BY t.tool_serial_no;
+END $$
+
+DROP PROCEDURE IF EXISTS AssignWorkshopToTool $$
+CREATE PROCEDURE AssignWorkshopToTool(IN WorkshopId VARCHAR(50), IN ToolSerialNo VARCHAR(50))
+BEGIN
+    UPDATE tool t SET t.workshop_id = WorkshopId WHERE t.tool_serial_no = ToolSerialNo;
+END $$
+
+DROP PROCEDURE IF EXISTS EscanGetPermittedActivitiesById $$
+CREATE PROCEDURE EscanGetPermittedActivitiesById(IN WorkshopId VARCHAR(50))
+BEGIN
+    SELECT t.permitted_activities FROM tool t WHERE t.workshop_id = WorkshopId;
+END $$
+
+DROP PROCEDURE IF EXISTS EscanUpdatePermittedActivitiesById $$
+CREATE PROCEDURE EscanUpdatePermittedActivitiesById(IN WorkshopId VARCHAR(50), IN PermittedActivites VARCHAR(255))
+BEGIN
+    UPDATE tool t SET t.permitted_activities = PermittedActivites WHERE t.workshop_id = WorkshopId;
+END $$
+
+DROP PROCEDURE IF EXISTS EscanUpdateToolStatus $$
+CREATE PROCEDURE EscanUpdateToolStatus(IN ToolSerialNo VARCHAR(50))
+BEGIN
+    UPDATE tool t SET t.status = 1 - t.status WHERE t.tool_serial_no = ToolSerialNo;
+END $$
+
+DELIMITER ;
