@@ -287,3 +287,93 @@ BEGIN
 END $$
 
 DELIMITER ;
+
+-- Vehicle data, written by the field tools (ShowDtc, WebForm1, show_flashed_vehicle_info, show_live_parameter)
+CREATE TABLE IF NOT EXISTS Escan_DTC_INFO (
+    ID INT AUTO_INCREMENT PRIMARY KEY,
+    USER_ID VARCHAR(50),
+    DTC_CODES TEXT,
+    DAT DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    USER_NAME VARCHAR(100),
+    W_CITY VARCHAR(100),
+    W_STATE VARCHAR(100),
+    ZONE VARCHAR(50),
+    IEMINO VARCHAR(50),
+    LOCATION VARCHAR(255),
+    MACID VARCHAR(50),
+    ECUNAME VARCHAR(100),
+    VIN VARCHAR(50)
+);
+
+CREATE TABLE IF NOT EXISTS flashing_status (
+    id INT AUTO_INCREMENT PRIMARY KEY,
+    vin_number VARCHAR(50) NOT NULL,
+    ecu_name VARCHAR(100),
+    dataset_name VARCHAR(100),
+    workshop_id VARCHAR(50),
+    status VARCHAR(50),
+    flashed_on DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE IF NOT EXISTS live_parameter (
+    id INT AUTO_INCREMENT PRIMARY KEY,
+    vin_number VARCHAR(50) NOT NULL,
+    ecu_name VARCHAR(100),
+    live_parameter_json LONGTEXT,
+    created_on DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS GetEscanDTCDetails $$
+CREATE PROCEDURE GetEscanDTCDetails()
+BEGIN
+    SELECT d.USER_ID, d.DTC_CODES, d.DAT, d.USER_NAME, d.W_CITY, d.W_STATE, d.ZONE, d.IEMINO, d.LOCATION, d.MACID, d.ECUNAME, d.VIN
+    FROM Escan_DTC_INFO d ORDER BY d.DAT DESC;
+END $$
+
+DROP PROCEDURE IF EXISTS GetEscanDTCDetailsOnVin $$
+CREATE PROCEDURE GetEscanDTCDetailsOnVin(IN Vin VARCHAR(50))
+BEGIN
+    SELECT d.USER_ID, d.DTC_CODES, d.DAT, d.USER_NAME, d.W_CITY, d.W_STATE, d.ZONE, d.IEMINO, d.LOCATION, d.MACID, d.ECUNAME, d.VIN
+    FROM Escan_DTC_INFO d WHERE d.VIN = Vin ORDER BY d.DAT DESC;
+END $$
+
+DROP PROCEDURE IF EXISTS GetEscanDTCDetailsOnUserId $$
+CREATE PROCEDURE GetEscanDTCDetailsOnUserId(IN WorkshopId VARCHAR(50))
+BEGIN
+    SELECT d.USER_ID, d.DTC_CODES, d.DAT, d.USER_NAME, d.W_CITY, d.W_STATE, d.ZONE, d.IEMINO, d.LOCATION, d.MACID, d.ECUNAME, d.VIN
+    FROM Escan_DTC_INFO d WHERE d.USER_ID = WorkshopId ORDER BY d.DAT DESC;
+END $$
+
+-- the dates come as the server's short date text (M/d/yyyy); the range takes in the whole last day
+DROP PROCEDURE IF EXISTS GetEscanDTCByDate $$
+CREATE PROCEDURE GetEscanDTCByDate(IN p_from_date1 VARCHAR(20), IN p_to_date1 VARCHAR(20))
+BEGIN
+    SELECT d.USER_ID, d.DTC_CODES, d.DAT, d.USER_NAME, d.W_CITY, d.W_STATE, d.ZONE, d.IEMINO, d.LOCATION, d.MACID, d.ECUNAME, d.VIN
+    FROM Escan_DTC_INFO d
+    WHERE d.DAT >= STR_TO_DATE(p_from_date1, '%m/%d/%Y') AND d.DAT < STR_TO_DATE(p_to_date1, '%m/%d/%Y') + INTERVAL 1 DAY
+    ORDER BY d.DAT DESC;
+END $$
+
+DROP PROCEDURE IF EXISTS BelteroGetFlashingStatus $$
+CREATE PROCEDURE BelteroGetFlashingStatus()
+BEGIN
+    SELECT f.vin_number, f.ecu_name, f.dataset_name, f.workshop_id, f.status, f.flashed_on FROM flashing_status f ORDER BY f.flashed_on DESC;
+END $$
+
+DROP PROCEDURE IF EXISTS BelteroGetFlashingStatusByVin $$
+CREATE PROCEDURE BelteroGetFlashingStatusByVin(IN VinNumber VARCHAR(50))
+BEGIN
+    SELECT f.vin_number, f.ecu_name, f.dataset_name, f.workshop_id, f.status, f.flashed_on FROM flashing_status f
+    WHERE f.vin_number = VinNumber ORDER BY f.flashed_on DESC;
+END $$
+
+DROP PROCEDURE IF EXISTS BelteroGetLiveParameterByVin $$
+CREATE PROCEDURE BelteroGetLiveParameterByVin(IN VinNumber VARCHAR(50))
+BEGIN
+    SELECT l.vin_number, l.ecu_name, l.live_parameter_json, l.created_on FROM live_parameter l
+    WHERE l.vin_number = VinNumber ORDER BY l.created_on DESC;
+END $$
+
+DELIMITER ;
