@@ -377,3 +377,61 @@ BEGIN
 END $$
 
 DELIMITER ;
+
+-- ECU files and datasets (add_ecu_details, add_dataset_details, show_dataset_details); file URLs are "bucket,object"
+CREATE TABLE IF NOT EXISTS ecu (
+    ecu_name VARCHAR(100) PRIMARY KEY,
+    file_url VARCHAR(500)
+);
+
+INSERT IGNORE INTO ecu (ecu_name) VALUES
+    ('BOSCH MD1CS018 OBD-I'), ('BOSCH MD1CS018 OBD-II'), ('CNG A43B OBD-II'), ('WABCO ESC OBD-II'),
+    ('EDC17CV53'), ('CNG AF36'), ('CNG AF34');
+
+CREATE TABLE IF NOT EXISTS dataset_file (
+    id INT AUTO_INCREMENT PRIMARY KEY,
+    ecu_name VARCHAR(100) NOT NULL,
+    dataset_name VARCHAR(100) NOT NULL,
+    file_name VARCHAR(100) NOT NULL,
+    file_url VARCHAR(500) NOT NULL,
+    stage VARCHAR(50),
+    ecu_type VARCHAR(50),
+    created_by INT,
+    created_on DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+DELIMITER $$
+
+DROP PROCEDURE IF EXISTS InsertFenbetoEcuJsonFile $$
+CREATE PROCEDURE InsertFenbetoEcuJsonFile(IN FileUrl VARCHAR(500), IN EcuName VARCHAR(100))
+BEGIN
+    INSERT INTO ecu (ecu_name, file_url) VALUES (EcuName, FileUrl) ON DUPLICATE KEY UPDATE file_url = FileUrl;
+END $$
+
+DROP PROCEDURE IF EXISTS GetEcuName $$
+CREATE PROCEDURE GetEcuName()
+BEGIN
+    SELECT e.ecu_name FROM ecu e ORDER BY e.ecu_name;
+END $$
+
+DROP PROCEDURE IF EXISTS GetEcuJsonFile $$
+CREATE PROCEDURE GetEcuJsonFile(IN EcuName VARCHAR(100))
+BEGIN
+    SELECT e.file_url FROM ecu e WHERE e.ecu_name = EcuName AND e.file_url IS NOT NULL;
+END $$
+
+DROP PROCEDURE IF EXISTS InsertSplittedDatasetFile $$
+CREATE PROCEDURE InsertSplittedDatasetFile(IN EcuName VARCHAR(100), IN FileName VARCHAR(100), IN FileUrl VARCHAR(500), IN Stage VARCHAR(50),
+    IN EcuType VARCHAR(50), IN CreatedBy INT, IN DatasetName VARCHAR(100))
+BEGIN
+    INSERT INTO dataset_file (ecu_name, dataset_name, file_name, file_url, stage, ecu_type, created_by)
+    VALUES (EcuName, DatasetName, FileName, FileUrl, Stage, EcuType, CreatedBy);
+END $$
+
+DROP PROCEDURE IF EXISTS EscanGetEcuDatasetName $$
+CREATE PROCEDURE EscanGetEcuDatasetName()
+BEGIN
+    SELECT d.ecu_name, d.dataset_name, d.file_name, d.stage, d.ecu_type, d.created_on FROM dataset_file d ORDER BY d.created_on DESC, d.id;
+END $$
+
+DELIMITER ;

@@ -255,7 +255,7 @@ namespace GarviVan
                          if (Directory.Exists(sourceFilePath))
                              {
 
-                                    StorageClient storageClient = StorageClient.Create(GoogleCredential.FromFile(keyfile));
+                                    StorageClient storageClient = new StorageClientBuilder { Credential = GoogleCredential.FromFile(keyfile), BaseUri = ConfigurationManager.AppSettings["StorageBaseUri"] }.Build();
 
                                     string[] full_ecu_file_names = Directory.GetFiles(sourceFilePath);
 
@@ -432,7 +432,7 @@ namespace GarviVan
                             string bucketName = bucket_and_filename[0];
                             string objectName = bucket_and_filename[1];
 
-                            var storageClient = StorageClient.Create(GoogleCredential.FromFile(firebaseKeyFilePath));
+                            var storageClient = new StorageClientBuilder { Credential = GoogleCredential.FromFile(firebaseKeyFilePath), BaseUri = ConfigurationManager.AppSettings["StorageBaseUri"] }.Build();
                             var memoryStream = new MemoryStream();
                             storageClient.DownloadObject(bucketName, objectName, memoryStream);
 

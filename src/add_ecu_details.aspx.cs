@@ -101,7 +101,7 @@ namespace GarviVan
                         using (var fileStream = fileToUpload.InputStream)
                         {
                             //  create a storage cilent to access the storage service
-                            var storageClient = StorageClient.Create(GoogleCredential.FromFile(firebaseKeyFilePath));
+                            var storageClient = new StorageClientBuilder { Credential = GoogleCredential.FromFile(firebaseKeyFilePath), BaseUri = ConfigurationManager.AppSettings["StorageBaseUri"] }.Build();
 
                             var dataObject = storageClient.UploadObject(firebaseBucketPath, destinationPath, null, fileStream);
                             if (dataObject != null)

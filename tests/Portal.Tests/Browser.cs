@@ -13,8 +13,7 @@ public class Browser
         BaseAddress = new Uri("http://127.0.0.1:8080/")
     };
     readonly Dictionary<string, string> values = new();
-    readonly MultipartFormDataContent files = new();
-    bool hasFile;
+    readonly List<(string Name, string FileName, byte[] Data)> files = new();
 
     public string Html { get; private set; } = "";
     public string Page { get; private set; } = "";
@@ -44,8 +43,7 @@ public class Browser
 
     public Browser Attach(string id, string fileName, byte[] data)
     {
-        files.Add(new ByteArrayContent(data), Name(id), fileName);
-        hasFile = true;
+        files.Add((Name(id), fileName, data));
         return this;
     }
 
@@ -91,14 +89,16 @@ public class Browser
         fields["__EVENTTARGET"] = target;
         fields["__EVENTARGUMENT"] = argument;
         HttpContent content = new FormUrlEncodedContent(fields);
-        if (hasFile)
+        if (files.Count > 0)
         {
-            foreach (var (name, value) in fields) files.Add(new StringContent(value), name);
-            content = files;
+            var multipart = new MultipartFormDataContent();
+            foreach (var (name, value) in fields) multipart.Add(new StringContent(value), name);
+            foreach (var file in files) multipart.Add(new ByteArrayContent(file.Data), file.Name, file.FileName);
+            content = multipart;
         }
         var response = await client.PostAsync(Page, content);
         values.Clear();
-        hasFile = false;
+        files.Clear();
         return await Read(response);
     }
 

@@ -31,7 +31,8 @@ public class UserTests
         }
         Assert.Null(Db.Scalar("SELECT id FROM login_user WHERE user_name = @p0", user));
 
-        var taken = await AddUserPage("admin", "Good@123");
+        Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Taken', @p0, 'Test@123', 'Plant')", user);
+        var taken = await AddUserPage(user, "Good@123");
         Assert.StartsWith("error: Username already exists", taken.Toastr);
     }
 
