@@ -2,7 +2,7 @@
 # The portal's start, stop and test commands.
 #   ./portal.sh start   builds everything, starts MariaDB, the stand-ins, fastcgi-mono-server4 and nginx
 #   ./portal.sh stop    stops them
-#   ./portal.sh test    starts everything on a fresh database, runs the tests, stops
+#   ./portal.sh test    stops a started site, starts everything on a fresh database, runs the tests, stops
 set -eu
 ROOT=$(cd "$(dirname "$0")" && pwd)
 cd "$ROOT"
@@ -92,8 +92,8 @@ case "${1:-}" in
     test)
         stop
         rm -rf .run/test
-        start test
         trap stop EXIT
+        start test
         dotnet test tests/Portal.Tests -nologo
         ;;
     *) echo "usage: $0 start|stop|test" >&2; exit 2 ;;

@@ -57,7 +57,10 @@ class TdsSession
                 Send(reply.ToArray());
             }
         }
-        catch (IOException) { }
+        catch (Exception e)
+        {
+            if (e is not IOException) Console.WriteLine(e); // a request it can't take ends this connection only
+        }
         finally
         {
             db?.Dispose();

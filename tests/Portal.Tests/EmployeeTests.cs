@@ -17,7 +17,7 @@ public class EmployeeTests
     }
 
     [Fact]
-    public async Task AddEmployeeRefusesMissingField()
+    public async Task AddEmployeeRefusesMissingFieldAndTakenId()
     {
         var id = Db.Unique("E");
         var browser = await Browser.SignIn("Admin");
@@ -26,6 +26,13 @@ public class EmployeeTests
         await browser.Click("btnAddDealer");
         Assert.Equal("warning: Enter All Field.", browser.Toastr);
         Assert.Null(Db.Scalar("SELECT employee_id FROM employee WHERE employee_id = @p0", id));
+
+        // a MariaDB error comes back through the SQL Server stand-in as a SqlException that the page catches
+        Db.Exec("INSERT INTO employee (employee_id, employee_name) VALUES (@p0, 'Taken')", id);
+        browser.Set("code", id).Set("name", "Asha").Set("contact", "9876543210").Set("mail", "asha@example.com").Set("location", "Kochi");
+        await browser.Click("btnAddDealer");
+        Assert.Contains("alert('System.Data.SqlClient.SqlException (0x80131904): Duplicate entry", browser.Html);
+        Assert.Equal("Taken", Db.Scalar("SELECT employee_name FROM employee WHERE employee_id = @p0", id));
     }
 
     [Fact]
