@@ -71,11 +71,14 @@ public class VehicleDataTests
     public async Task LiveParametersShowNamesAndUnitsFromTheEcuFile()
     {
         var vin = Db.Unique("V");
+        // long enough to cross several TDS packets on its way through the SQL Server stand-in
+        var speeds = string.Concat(Enumerable.Range(0, 300).Select(i => ",{\"PARAMETERNAME\":\"LP004\",\"PARAMETERNAMEVAL\":\"" + i + "\"}"));
         Db.Exec("INSERT INTO live_parameter (vin_number, ecu_name, live_parameter_json) VALUES (@p0, 'EDC17CV53', @p1)", vin,
-            "{\"LiveParmeter\":[{\"PARAMETERNAME\":\"LP001\",\"PARAMETERNAMEVAL\":\"1500\"},{\"PARAMETERNAME\":\"LP005\",\"PARAMETERNAMEVAL\":\"OFF\"},{\"PARAMETERNAME\":\"LP000\",\"PARAMETERNAMEVAL\":\"1.2\"}]}");
+            "{\"LiveParmeter\":[{\"PARAMETERNAME\":\"LP001\",\"PARAMETERNAMEVAL\":\"1500\"},{\"PARAMETERNAME\":\"LP005\",\"PARAMETERNAMEVAL\":\"OFF\"},{\"PARAMETERNAME\":\"LP000\",\"PARAMETERNAMEVAL\":\"1.2\"}" + speeds + "]}");
         var browser = await Browser.SignIn("Service");
         await browser.Get("show_live_parameter.aspx");
         await browser.Change("txtSearch", vin);
-        Assert.Contains("<td>Engine Speed: 1500rpm<br/>Fault Lamp Status: OFF</td>", browser.Html);
+        Assert.Contains("<td>Engine Speed: 1500rpm<br/>Fault Lamp Status: OFF<br/>Vehicle Speed: 0km/h<br/>", browser.Html);
+        Assert.Contains("<br/>Vehicle Speed: 299km/h</td>", browser.Html);
     }
 }
