@@ -69,7 +69,7 @@ public class Browser
     public Task<string> Link(string text, string rowText = null)
     {
         var html = rowText == null ? Html : Regex.Match(Html, "<tr>(?:(?!</tr>).)*" + Regex.Escape(rowText) + ".*?</tr>", RegexOptions.Singleline).Value;
-        var link = Regex.Match(html, @"__doPostBack(?:\(|WithOptions\(new WebForm_PostBackOptions\()&#39;([^&]*)&#39;,\s*&#39;([^&]*)&#39;[^>]*>" + Regex.Escape(text) + "</a>");
+        var link = Regex.Match(html, @"__doPostBack\(&#39;([^&]*)&#39;,&#39;([^&]*)&#39;[^>]*>" + Regex.Escape(text) + "</a>");
         Assert.True(link.Success, "no link " + text);
         return Post(link.Groups[1].Value, link.Groups[2].Value);
     }
