@@ -49,7 +49,7 @@ class TdsSession
                 {
                     case 0x12: PreLogin(reply); break;
                     case 0x10: Login(message, reply); break;
-                    case 0x01: Execute(new MySqlCommand(reply.Ucs2(message, SkipHeaders(message), message.Length)), false, reply); break;
+                    case 0x01: Execute(new MySqlCommand(Ucs2(message, SkipHeaders(message), message.Length)), false, reply); break;
                     case 0x03: Rpc(message, reply); break;
                     case 0x06: reply.Done(0xFD, DONE_ATTN, 0, 0); break;
                     default: reply.Done(0xFD, 0, 0, 0); break;
@@ -145,6 +145,8 @@ class TdsSession
 
     static int SkipHeaders(byte[] message) => BitConverter.ToInt32(message, 0);
 
+    static string Ucs2(byte[] m, int from, int to) => Encoding.Unicode.GetString(m, from, to - from);
+
     void Rpc(byte[] message, TokenWriter reply)
     {
         int pos = SkipHeaders(message);
@@ -157,14 +159,14 @@ class TdsSession
         }
         else
         {
-            name = reply.Ucs2(message, pos, pos + nameLength * 2); pos += nameLength * 2;
+            name = Ucs2(message, pos, pos + nameLength * 2); pos += nameLength * 2;
         }
         pos += 2; // option flags
         var parameters = new List<MySqlParameter>();
         while (pos < message.Length)
         {
             int length = message[pos++];
-            string parameterName = reply.Ucs2(message, pos, pos + length * 2); pos += length * 2;
+            string parameterName = Ucs2(message, pos, pos + length * 2); pos += length * 2;
             pos++; // status flags
             parameters.Add(new MySqlParameter(parameterName, ReadValue(message, ref pos)));
         }
@@ -279,7 +281,6 @@ class TokenWriter
     public void UInt16BigEndian(int v) { Byte((byte)(v >> 8)); Byte((byte)v); }
     public void Int32(int v) => Bytes(BitConverter.GetBytes(v));
     public void Int64(long v) => Bytes(BitConverter.GetBytes(v));
-    public string Ucs2(byte[] m, int from, int to) => Encoding.Unicode.GetString(m, from, to - from);
 
     void BVarChar(string s)
     {

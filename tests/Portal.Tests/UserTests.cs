@@ -31,7 +31,7 @@ public class UserTests
         }
         Assert.Null(Db.Scalar("SELECT id FROM login_user WHERE user_name = @p0", user));
 
-        Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Taken', @p0, 'Test@123', 'Plant')", user);
+        Browser.AddUser(user, "Plant");
         var taken = await AddUserPage(user, "Good@123");
         Assert.StartsWith("error: Username already exists", taken.Toastr);
     }
@@ -49,7 +49,7 @@ public class UserTests
     {
         string first = Db.Unique("list"), second = Db.Unique("list");
         foreach (var user in new[] { first, second })
-            Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Listed', @p0, 'Test@123', 'Plant')", user);
+            Browser.AddUser(user, "Plant");
         var browser = await Browser.SignIn("Admin");
         await browser.Get("show_user.aspx");
         Assert.Contains(first, browser.Html);
@@ -62,7 +62,7 @@ public class UserTests
     public async Task EditUserNameAndRole()
     {
         var user = Db.Unique("edit");
-        Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Before', @p0, 'Test@123', 'Plant')", user);
+        Browser.AddUser(user, "Plant");
         var browser = await SearchUser(user);
         await browser.Link("Edit");
         browser.Set("txtName", "After").Set("ddlRole", "Workshop");
@@ -74,7 +74,7 @@ public class UserTests
     public async Task DeleteUser()
     {
         var user = Db.Unique("del");
-        Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES ('Gone', @p0, 'Test@123', 'Plant')", user);
+        Browser.AddUser(user, "Plant");
         var browser = await SearchUser(user);
         await browser.Link("Delete");
         Assert.Null(Db.Scalar("SELECT id FROM login_user WHERE user_name = @p0", user));
