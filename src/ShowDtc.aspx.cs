@@ -44,6 +44,12 @@ namespace GarviVan
                     cmd = new SqlCommand("GetEscanDTCDetailsOnUserId", con);
                     cmd.Parameters.AddWithValue("@WorkshopId", txtSearchWorkshop.Text.Trim().ToString());
                 }
+                else if (!string.IsNullOrEmpty(txtdtp1.Text.Trim()) && !string.IsNullOrEmpty(txtdtp2.Text.Trim()))
+                {
+                    cmd = new SqlCommand("GetEscanDTCByDate", con);
+                    cmd.Parameters.AddWithValue("@p_from_date1", txtdtp1.Text.Trim());
+                    cmd.Parameters.AddWithValue("@p_to_date1", txtdtp2.Text.Trim());
+                }
                 using (SqlDataAdapter sda = new SqlDataAdapter())
                 {
                     cmd.CommandType = CommandType.StoredProcedure;

@@ -38,7 +38,7 @@ namespace GarviVan
         protected void OnPaging(object sender, GridViewPageEventArgs e)
         {
             GridView1.PageIndex = e.NewPageIndex;
-            BindGrid();
+            txtSearch_TextChanged(sender, e);
 
         }
         private void BindGrid()
@@ -94,7 +94,7 @@ namespace GarviVan
                             {
                                 adapter.Fill(dt);
 
-                                if (dt != null && dt.Rows.Count > 0)
+                                if (dt != null)
                                 {
                                     foreach (DataRow row in dt.Rows)
                                     {

@@ -36,9 +36,14 @@ public class VehicleDataTests
         await browser.Event("lnkpickdate2", "");
         await browser.Event("datepicker2", CalendarDay(today));
         Assert.Equal(today.ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture), browser.Value("txtdtp2"));
+        for (int i = 0; i < 10; i++) AddDtc(Db.Unique("V"), workshop, today.AddHours(10));
         await browser.Click("Button_date_data");
+        Assert.DoesNotContain(before, browser.Html);
+        await browser.Event("GridView1", "Page$2");
         Assert.Contains(inRange, browser.Html);
         Assert.DoesNotContain(before, browser.Html);
+        // the plain DTC list keeps no order: leave it one page long
+        Db.Exec("DELETE FROM Escan_DTC_INFO WHERE USER_ID = @p0", workshop);
     }
 
     [Fact]
@@ -75,10 +80,19 @@ public class VehicleDataTests
         var speeds = string.Concat(Enumerable.Range(0, 300).Select(i => ",{\"PARAMETERNAME\":\"LP004\",\"PARAMETERNAMEVAL\":\"" + i + "\"}"));
         Db.Exec("INSERT INTO live_parameter (vin_number, ecu_name, live_parameter_json) VALUES (@p0, 'EDC17CV53', @p1)", vin,
             "{\"LiveParmeter\":[{\"PARAMETERNAME\":\"LP001\",\"PARAMETERNAMEVAL\":\"1500\"},{\"PARAMETERNAME\":\"LP005\",\"PARAMETERNAMEVAL\":\"OFF\"},{\"PARAMETERNAME\":\"LP000\",\"PARAMETERNAMEVAL\":\"1.2\"}" + speeds + "]}");
+        for (int i = 0; i < 10; i++)
+            Db.Exec("INSERT INTO live_parameter (vin_number, ecu_name, live_parameter_json, created_on) VALUES (@p0, 'EDC17CV53', '{\"LiveParmeter\":[{\"PARAMETERNAME\":\"LP001\",\"PARAMETERNAMEVAL\":\"1500\"}]}', NOW() - INTERVAL 1 DAY)", vin);
         var browser = await Browser.SignIn("Service");
         await browser.Get("show_live_parameter.aspx");
         await browser.Change("txtSearch", vin);
         Assert.Contains("<td>Engine Speed: 1500rpm<br/>Fault Lamp Status: OFF<br/>Vehicle Speed: 0km/h<br/>", browser.Html);
         Assert.Contains("<br/>Vehicle Speed: 299km/h</td>", browser.Html);
+
+        // page 2 goes through the ECU file too; a VIN without records empties the grid
+        await browser.Event("GridView1", "Page$2");
+        Assert.Contains("<td>Engine Speed: 1500rpm</td>", browser.Html);
+        Assert.DoesNotContain("LiveParmeter", browser.Html);
+        await browser.Change("txtSearch", Db.Unique("V"));
+        Assert.DoesNotContain(vin, browser.Html);
     }
 }
