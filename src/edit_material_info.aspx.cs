@@ -239,6 +239,7 @@ namespace GarviVan
             try
             {
                 workshop_id_global = txtWorkshopId1.Text;
+                chkDiagnostics.Checked = chkVCI.Checked = chkAdjustment.Checked = chkFlashing.Checked = false;
                 String savedChoices = "";
                 sqlConnection.Open();
                 SqlCommand cmd;

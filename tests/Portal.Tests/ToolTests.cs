@@ -61,9 +61,11 @@ public class ToolTests
     [Fact]
     public async Task SaveAndLoadPermittedActivities()
     {
-        string serial = Db.Unique("T"), workshop = Db.Unique("W");
+        string serial = Db.Unique("T"), workshop = Db.Unique("W"), other = Db.Unique("W");
         AddWorkshop(workshop);
         AddTool(serial, workshop);
+        AddWorkshop(other);
+        AddTool(Db.Unique("T"), other);
         var browser = await Browser.SignIn("Admin");
         await browser.Get("edit_material_info.aspx");
         browser.Set("txtWorkshopId1", workshop).Set("chkVCI", "on").Set("chkFlashing", "on");
@@ -76,6 +78,13 @@ public class ToolTests
         Assert.Equal("on", browser.Value("chkVCI"));
         Assert.Equal("on", browser.Value("chkFlashing"));
         Assert.Equal("", browser.Value("chkDiagnostics"));
+
+        // another workshop loaded next shows its own activities only
+        browser.Set("txtWorkshopId1", other);
+        await browser.Click("btnEnter");
+        Assert.Equal("on", browser.Value("chkDiagnostics"));
+        Assert.Equal("", browser.Value("chkVCI"));
+        Assert.Equal("", browser.Value("chkFlashing"));
     }
 
     [Fact]
