@@ -2,7 +2,9 @@
 // the uploaded .hex files and BlockDetails.json, a list of blocks such as
 //   [ { "name": "BOOT", "start": "0x0000", "end": "0x0FFF" }, { "name": "APPL", "start": "0x1000", "end": "0x7FFF" } ]
 // For each .hex file it reads the Intel HEX records and writes one file per block (bytes start to end, 0xFF where
-// the .hex holds none) into a folder named after the .hex file. Exit code 0 when done, 1 on a missing or bad input.
+// the .hex holds none) into a folder named after the .hex file. A .hex that can't be read is reported on standard
+// error and gets no folder; the others are split. Exit code 0 when done, 1 on a missing or bad BlockDetails.json or
+// when the folder holds no .hex.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -26,15 +28,25 @@ static class Program
             var blocks = new JavaScriptSerializer().Deserialize<List<Block>>(File.ReadAllText(Path.Combine(folder, "BlockDetails.json")));
             string[] hexFiles = Directory.GetFiles(folder, "*.hex");
             if (blocks == null || blocks.Count == 0 || hexFiles.Length == 0) throw new InvalidDataException("no blocks or no .hex file in " + folder);
+            foreach (var block in blocks)
+                if (string.IsNullOrEmpty(block.name) || Address(block.end) < Address(block.start)) throw new InvalidDataException("bad block " + block.name);
             foreach (string hexFile in hexFiles)
             {
-                var memory = ReadIntelHex(hexFile);
+                Dictionary<uint, byte> memory;
+                try
+                {
+                    memory = ReadIntelHex(hexFile);
+                }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine(Path.GetFileName(hexFile) + ": " + e.Message);
+                    continue;
+                }
                 string output = Path.Combine(folder, Path.GetFileNameWithoutExtension(hexFile));
                 Directory.CreateDirectory(output);
                 foreach (var block in blocks)
                 {
                     uint start = Address(block.start), end = Address(block.end);
-                    if (string.IsNullOrEmpty(block.name) || end < start) throw new InvalidDataException("bad block " + block.name);
                     var data = new byte[end - start + 1];
                     for (uint a = start; a <= end; a++) data[a - start] = memory.TryGetValue(a, out byte b) ? b : (byte)0xFF;
                     File.WriteAllBytes(Path.Combine(output, block.name), data);

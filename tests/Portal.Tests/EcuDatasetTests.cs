@@ -41,15 +41,15 @@ public class EcuDatasetTests
     [Fact]
     public async Task AddDatasetSplitsTheHexFile()
     {
-        string ecu = Db.Unique("TestEcu"), dataset = Db.Unique("DS");
+        string ecu = Db.Unique("TestEcu"), dataset = Db.Unique("DS"), bad = Db.Unique("DS");
         var browser = await AddEcu(ecu);
         await browser.Get("add_dataset_details.aspx");
         await browser.Change("SelectEcu", ecu);
         Assert.Equal("", browser.Toastr);
 
-        browser.Set("ecu_type", "Diesel").Set("stage", "BS6").Attach("FileUploadProduct", dataset + ".hex", Encoding.ASCII.GetBytes("not a hex file\n"));
+        browser.Set("ecu_type", "Diesel").Set("stage", "BS6").Attach("FileUploadProduct", bad + ".hex", Encoding.ASCII.GetBytes("not a hex file\n"));
         await browser.Click("btnAddDealer");
-        Assert.StartsWith("error: Failed to split the .hex file", browser.Toastr);
+        Assert.Equal("error: Please upload a valid File", browser.Toastr);
 
         var hex = ":0400000001020304F2\n:020000040001F9\n:02000000AABB99\n:00000001FF\n";
         browser.Set("ecu_type", "Diesel").Set("stage", "BS6").Attach("FileUploadProduct", dataset + ".hex", Encoding.ASCII.GetBytes(hex));
