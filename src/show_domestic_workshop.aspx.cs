@@ -46,6 +46,12 @@ namespace GarviVan
                 using (SqlCommand cmd = new SqlCommand("EscanGetWorkshopDetailsByType", con))
                 {
                     cmd.Parameters.AddWithValue("@Type", "Domestic");
+                    if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
+                    {
+                        cmd.CommandText = "EscanGetWorkshopDetails";
+                        cmd.Parameters.Clear();
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                    }
                     using (SqlDataAdapter sda = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;

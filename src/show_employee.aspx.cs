@@ -39,6 +39,11 @@ namespace GarviVan
             {
                 using (SqlCommand cmd = new SqlCommand("BelteroGetEmployeeDetails", con))
                 {
+                    if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
+                    {
+                        cmd.CommandText = "BelteroGetEmployeeDetailsById";
+                        cmd.Parameters.AddWithValue("@EmployeeId", txtSearch.Text.Trim().ToString());
+                    }
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;

@@ -47,6 +47,12 @@ namespace GarviVan
                 using (SqlCommand cmd = new SqlCommand("EscanGetWorkshopDetailsByType", con))
                 {
                     cmd.Parameters.AddWithValue("@Type", "International");
+                    if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
+                    {
+                        cmd.CommandText = "EscanGetWorkshopDetails";
+                        cmd.Parameters.Clear();
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                    }
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;

@@ -67,14 +67,18 @@ public class EmployeeTests
         Assert.Contains(id, browser.Html);
         Assert.DoesNotContain(other, browser.Html);
 
-        await browser.Get("show_employee.aspx");
+        // Edit, Cancel, Update and Delete after the search act on the found row
         await browser.Link("Edit", id);
+        await browser.Link("Cancel");
+        Assert.DoesNotContain(other, browser.Html);
+        await browser.Link("Edit", id);
+        Assert.DoesNotContain(other, browser.Html);
         browser.Set("txtWorkshopName", "Ravi Kumar").Set("txtLocation", "Margao");
         await browser.Link("Update");
         Assert.Equal("Margao", Db.Scalar("SELECT location FROM employee WHERE employee_id = @p0 AND employee_name = 'Ravi Kumar'", id));
 
         await browser.Link("Delete", id);
         Assert.Null(Db.Scalar("SELECT employee_id FROM employee WHERE employee_id = @p0", id));
-        Assert.Contains(other, browser.Html);
+        Assert.DoesNotContain(other, browser.Html);
     }
 }

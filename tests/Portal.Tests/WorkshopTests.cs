@@ -73,14 +73,19 @@ public class WorkshopTests
         Assert.Contains(id, browser.Html);
         Assert.DoesNotContain(other, browser.Html);
 
-        await browser.Get(page);
+        // Edit, Cancel, Update and Delete after the search act on the found row
         await browser.Link("Edit", id);
+        await browser.Link("Cancel");
+        Assert.DoesNotContain(other, browser.Html);
+        await browser.Link("Edit", id);
+        Assert.DoesNotContain(other, browser.Html);
         browser.Set("txtWorkshopName", "Renamed").Set(editedBox, "Edited");
         await browser.Link("Update");
         Assert.Equal(edited, Db.Scalar("SELECT CONCAT_WS('|', workshop_name, country, zone) FROM workshop WHERE workshop_id = @p0", id));
 
         await browser.Link("Delete", id);
         Assert.Null(Db.Scalar("SELECT workshop_id FROM workshop WHERE workshop_id = @p0", id));
+        Assert.DoesNotContain(other, browser.Html);
     }
 
     [Fact]
