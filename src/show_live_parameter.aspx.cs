@@ -41,28 +41,6 @@ namespace GarviVan
             txtSearch_TextChanged(sender, e);
 
         }
-        private void BindGrid()
-        {
-            using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
-            {
-                using (SqlCommand cmd = new SqlCommand("BelteroGetLiveParameterByVin", con))
-                {
-                    cmd.Parameters.AddWithValue("@VinNumber", txtSearch.Text.Trim().ToString());
-                    using (SqlDataAdapter adapter = new SqlDataAdapter())
-                    {
-                        cmd.CommandType = CommandType.StoredProcedure;
-                        adapter.SelectCommand = cmd;
-                        using (DataTable dt = new DataTable())
-                        {
-                            adapter.Fill(dt);
-                            this.GridView1.DataSource = dt;
-                            this.GridView1.DataBind();
-                        }
-                    }
-                }
-            }
-        }
-
 
         public class LiveParameter
         {
