@@ -83,9 +83,9 @@ namespace GarviVan
                     rdr.Close();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + HttpUtility.JavaScriptStringEncode(ex.ToString()) + "')", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Failed, Please try again')", true);
             }
             finally
             {

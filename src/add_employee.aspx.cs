@@ -12,6 +12,10 @@ namespace GarviVan
         SqlConnection sqlConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString);
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
         }
 
         protected void btnAddDealer_Click(object sender, EventArgs e)
@@ -60,9 +64,9 @@ namespace GarviVan
                     }
                     
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.ToString() + "')", true);
+                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Failed, Please try again')", true);
                 }
                 finally
                 {

@@ -14,9 +14,13 @@ namespace GarviVan
     public partial class add_employee_details_via_excel : System.Web.UI.Page
     {
         SqlConnection sqlConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString);
-        private static string[] arr = new string[14];
+        private string[] arr = new string[14];
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
                 string script = "$(document).ready(function () { $('[id*=btnAddDealer]').click(); });";
@@ -31,6 +35,8 @@ namespace GarviVan
             if (FileUploadProduct.HasFile)
             {
                 int j=0;
+                bool failed = false;
+                ExcelPackage excelPackage = null;
                 try
                 {
                     ////Open connection
@@ -40,7 +46,7 @@ namespace GarviVan
 
                     OfficeOpenXml.ExcelPackage.LicenseContext =LicenseContext.NonCommercial;
 
-                    ExcelPackage excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
+                    excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
                     ExcelWorksheet ws = excelPackage.Workbook.Worksheets[0];
                     for (var row = ws.Dimension.Start.Row; row <= ws.Dimension.End.Row; row++)
                     {
@@ -48,6 +54,7 @@ namespace GarviVan
                         {
                             try
                             {
+                                arr[col - 1] = "";
                                 var value = ws.Cells[row, col].Value;
                                 if (value != null)
                                 {
@@ -63,7 +70,7 @@ namespace GarviVan
 
                         try
                         {
-                            var pattern = @"\d{10}";
+                            var pattern = @"^\d{10}$";
                             var regex = new Regex(pattern);
                             var match = regex.Match(arr[3]);
 
@@ -89,10 +96,18 @@ namespace GarviVan
                         }
                         catch (Exception ex)
                         {
+                            failed = true;
                         }
                     }
 
-                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Employee Details Uploaded Successfully')", true);
+                    if (j > 0 && !failed)
+                    {
+                        System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Employee Details Uploaded Successfully')", true);
+                    }
+                    else
+                    {
+                        System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('error')", true);
+                    }
 
                     ws.Dispose();
                     excelPackage.Dispose();
@@ -105,6 +120,7 @@ namespace GarviVan
                 finally
                 {
                     sqlConnection.Close();
+                    excelPackage?.Dispose();
                 }
             }
         }

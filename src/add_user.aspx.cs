@@ -134,6 +134,7 @@ namespace GarviVan
                         }
                         catch (Exception)
                         {
+                            ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.error('Error, Try Again.','Failed',{positionClass: 'toast-center-center'}); ", true);
                         }
                         finally
                         {

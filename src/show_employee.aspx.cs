@@ -20,6 +20,10 @@ namespace GarviVan
         protected void Page_Load(object sender, EventArgs e)
         {
             GridView1.Attributes.Add("style", "word-break:break-all; word-wrap:break-word");
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
 
             if (!IsPostBack)
             {
@@ -142,6 +146,11 @@ namespace GarviVan
             catch(Exception ex)
             {
                 Debug.WriteLine(ex.Message + ex.ToString());
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Failed, Please try again')", true);
+            }
+            finally
+            {
+                sqlConnection.Close();
             }
           
         }

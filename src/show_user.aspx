@@ -20,7 +20,7 @@
                 <ItemTemplate><%# Eval("password") %></ItemTemplate>
                 <EditItemTemplate>
                     <asp:TextBox ID="txtPassword" runat="server" Text='<%# Eval("password") %>'></asp:TextBox>
-                    <asp:CustomValidator ID="CustomValidator1" runat="server" ControlToValidate="txtPassword" OnServerValidate="UserCustomValidate"
+                    <asp:CustomValidator ID="CustomValidator1" runat="server" ControlToValidate="txtPassword" OnServerValidate="UserCustomValidate" ValidateEmptyText="true"
                         Display="Dynamic" ErrorMessage="Weak password"></asp:CustomValidator>
                 </EditItemTemplate>
             </asp:TemplateField>

@@ -98,17 +98,17 @@ namespace GarviVan
         }
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString() != "Admin")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-                if (Session["role"].ToString() != "Admin")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
                 this.BindGrid();
             }
         }
@@ -178,9 +178,15 @@ namespace GarviVan
                     cmd.Parameters.AddWithValue("@Password", Password);
                     cmd.Parameters.AddWithValue("@Role", Role);
                     cmd.Connection = sqlConnection;
-                    sqlConnection.Open();
-                    cmd.ExecuteNonQuery();
-                    sqlConnection.Close();
+                    try
+                    {
+                        sqlConnection.Open();
+                        cmd.ExecuteNonQuery();
+                    }
+                    finally
+                    {
+                        sqlConnection.Close();
+                    }
                 }
                 GridView1.EditIndex = -1;
                 this.BindGrid();

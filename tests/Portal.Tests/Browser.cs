@@ -66,6 +66,11 @@ public class Browser
         return Post(Name(id), "");
     }
 
+    // The same page in a browser without the session (one whose session ended, say)
+    public Browser Stranger() => new() { Html = Html, Page = Page };
+
+    public Task<string> PostBack() => Post("", "");
+
     // A __doPostBack of a control (calendar day, grid command, link button)
     public Task<string> Event(string id, string argument) => Post(Name(id), argument);
 

@@ -31,19 +31,27 @@ public class EmployeeTests
         Db.Exec("INSERT INTO employee (employee_id, employee_name) VALUES (@p0, 'Taken')", id);
         browser.Set("code", id).Set("name", "Asha").Set("contact", "9876543210").Set("mail", "asha@example.com").Set("location", "Kochi");
         await browser.Click("btnAddDealer");
-        Assert.Contains("alert('System.Data.SqlClient.SqlException (0x80131904): Duplicate entry", browser.Html);
+        Assert.Equal("Failed, Please try again", browser.Alert);
+        Assert.DoesNotContain("Exception", browser.Html);
         Assert.Equal("Taken", Db.Scalar("SELECT employee_name FROM employee WHERE employee_id = @p0", id));
     }
 
     [Fact]
     public async Task ImportEmployeesFromWorkbook()
     {
-        string good1 = Db.Unique("X"), good2 = Db.Unique("X"), bad = Db.Unique("X");
+        string good1 = Db.Unique("X"), good2 = Db.Unique("X"), bad = Db.Unique("X"), noMail = Db.Unique("X");
         var workbook = Workbook.Of(
             new[] { "No", "Id", "Name", "Mobile", "Mail" },
             new[] { "1", good1, "One", "9000000001", "one@example.com" },
             new[] { "2", bad, "Bad", "12345", "bad@example.com" },
-            new[] { "3", good2, "Two", "9000000002", "two@example.com" });
+            new[] { "3", good2, "Two", "9000000002", "two@example.com" },
+            new[] { "4", noMail, "Four", "9000000009" });
+        foreach (var page in new[] { "add_employee.aspx", "add_employee_details_via_excel.aspx", "show_employee.aspx" })
+        {
+            var visitor = new Browser();
+            await visitor.Get(page);
+            Assert.Equal("login.aspx", visitor.Page);
+        }
         var browser = await Browser.SignIn("Admin");
         await browser.Get("add_employee_details_via_excel.aspx");
         browser.Attach("FileUploadProduct", "employees.xlsx", workbook);
@@ -51,6 +59,17 @@ public class EmployeeTests
         Assert.Equal("Employee Details Uploaded Successfully", browser.Alert);
         Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM employee WHERE employee_id IN (@p0, @p1, @p2)", good1, good2, bad));
         Assert.Null(Db.Scalar("SELECT employee_id FROM employee WHERE employee_id = @p0", bad));
+        // an empty cell takes nothing from the row above
+        Assert.Null(Db.Scalar("SELECT employee_id FROM employee WHERE employee_id = @p0", noMail));
+
+        // a row that can't be stored, or no row stored at all, is reported
+        foreach (var row in new[] { new[] { "5", good1, "Again", "9000000010", "a@example.com" }, new[] { "6", bad, "Bad", "12345", "bad@example.com" } })
+        {
+            await browser.Get("add_employee_details_via_excel.aspx");
+            browser.Attach("FileUploadProduct", "employees.xlsx", Workbook.Of(new[] { "No", "Id", "Name", "Mobile", "Mail" }, row));
+            await browser.Click("btnAddDealer");
+            Assert.Equal("error", browser.Alert);
+        }
     }
 
     [Fact]
@@ -73,7 +92,11 @@ public class EmployeeTests
         Assert.DoesNotContain(other, browser.Html);
         await browser.Link("Edit", id);
         Assert.DoesNotContain(other, browser.Html);
-        browser.Set("txtWorkshopName", "Ravi Kumar").Set("txtLocation", "Margao");
+        browser.Set("txtMobileNo", "9000000003 / 9000000004 / 9000000005");
+        await browser.Link("Update");
+        Assert.Equal("Failed, Please try again", browser.Alert);
+        Assert.Equal("9000000003", Db.Scalar("SELECT mobile_no FROM employee WHERE employee_id = @p0", id));
+        browser.Set("txtMobileNo", "9000000003").Set("txtWorkshopName", "Ravi Kumar").Set("txtLocation", "Margao");
         await browser.Link("Update");
         Assert.Equal("Margao", Db.Scalar("SELECT location FROM employee WHERE employee_id = @p0 AND employee_name = 'Ravi Kumar'", id));
 

@@ -21,5 +21,11 @@ public class SignInTests
         await browser.Click("btnLogin1");
         Assert.Equal("login.aspx", browser.Page);
         Assert.Equal("error: Invalid Credentials.", browser.Toastr);
+
+        // a database error (here a password longer than the column) shows no exception text
+        browser.Set("username", "admin").Set("password", new string('x', 150));
+        await browser.Click("btnLogin1");
+        Assert.Equal("Failed, Please try again", browser.Alert);
+        Assert.DoesNotContain("Exception", browser.Html);
     }
 }

@@ -24,7 +24,7 @@ public class UserTests
     public async Task AddUserRefusesWeakPasswordAndTakenName()
     {
         var user = Db.Unique("weak");
-        foreach (var weak in new[] { "Ab1@", "alllower1@", "NoDigits@", "NoSpecial12" })
+        foreach (var weak in new[] { "Ab1@", "alllower1@", "NoDigits@", "NoSpecial12", "" })
         {
             var browser = await AddUserPage(user, weak);
             Assert.Equal("error: Failed, Please try again.", browser.Toastr);
@@ -76,6 +76,9 @@ public class UserTests
         var user = Db.Unique("del");
         Browser.AddUser(user, "Plant");
         var browser = await SearchUser(user);
+        // a postback after the session ended goes to the login page and deletes nothing
+        await browser.Stranger().Link("Delete");
+        Assert.NotNull(Db.Scalar("SELECT id FROM login_user WHERE user_name = @p0", user));
         await browser.Link("Delete");
         Assert.Null(Db.Scalar("SELECT id FROM login_user WHERE user_name = @p0", user));
     }
