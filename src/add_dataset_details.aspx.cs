@@ -73,6 +73,10 @@ namespace GarviVan
         
         protected void Page_Load(object sender, EventArgs e)
        {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
                 string script = "$(document).ready(function () { $('[id*=btnAddDataset]').click(); });";
@@ -155,7 +159,7 @@ namespace GarviVan
 
                     //creating folder for ecu file details
 
-                    string filename = Path.GetFileName(fileToSplit.FileName);
+                    string filename = Path.ChangeExtension(Path.GetFileName(fileToSplit.FileName), ".hex");
                     dataset_name = Path.GetFileNameWithoutExtension(fileToSplit.FileName);
 
     

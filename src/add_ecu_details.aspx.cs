@@ -67,6 +67,10 @@ namespace GarviVan
        
         protected void Page_Load(object sender, EventArgs e)
        {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
             //  check firebase app initialized or not
             if (FirebaseApp.DefaultInstance == null)
             {

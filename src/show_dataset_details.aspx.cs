@@ -12,20 +12,17 @@ namespace GarviVan
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!IsPostBack)
+            //Condition Ensure Direct Visitors on this page will get redirect to Login page to submit user Form
+            if (Session["id"] == null)
             {
-                //Condition Ensure Direct Visitors on this page will get redirect to Login page to submit user Form
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Service")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Service")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
 
 
-                }
             }
             //condition ends here
             //this Method belongs to call Bindgrid Method to populate grid when website loads

@@ -21,17 +21,14 @@ namespace GarviVan
         protected void Page_Load(object sender, EventArgs e)
         {
 
-            if (!IsPostBack)
+            if (Session["id"] == null)
             {
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Service")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Service")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
             }
             GridView1.Attributes.Add("style", "word-break:break-all; word-wrap:break-word");
         }
@@ -159,9 +156,9 @@ namespace GarviVan
             }
 
 
-            catch (Exception ex)
+            catch (Exception)
             {
-                string message = ex.Message;
+                ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.error('Failed, Please try again.','Error',{positionClass: 'toast-center-center'}); ", true);
             }
         }
     }

@@ -47,9 +47,13 @@ public class EcuDatasetTests
         await browser.Change("SelectEcu", ecu);
         Assert.Equal("", browser.Toastr);
 
-        browser.Set("ecu_type", "Diesel").Set("stage", "BS6").Attach("FileUploadProduct", bad + ".hex", Encoding.ASCII.GetBytes("not a hex file\n"));
+        browser.Set("ecu_type", "Diesel").Set("stage", "BS6").Attach("FileUploadProduct", bad + ".txt", Encoding.ASCII.GetBytes("not a hex file\n"));
         await browser.Click("btnAddDealer");
         Assert.Equal("error: Please upload a valid File", browser.Toastr);
+        // an upload is kept as a .hex, whatever its name ends with
+        var site = Path.Combine(AppContext.BaseDirectory, "../../../../../src", ecu);
+        Assert.True(File.Exists(Path.Combine(site, bad + ".hex")));
+        Assert.False(File.Exists(Path.Combine(site, bad + ".txt")));
 
         var hex = ":0400000001020304F2\n:020000040001F9\n:02000000AABB99\n:00000001FF\n";
         browser.Set("ecu_type", "Diesel").Set("stage", "BS6").Attach("FileUploadProduct", dataset + ".hex", Encoding.ASCII.GetBytes(hex));
@@ -61,6 +65,12 @@ public class EcuDatasetTests
 
         await browser.Get("show_dataset_details.aspx");
         Assert.Contains(dataset, browser.Html);
+
+        // a postback after the session ended goes to the login page and lists nothing
+        var stranger = browser.Stranger();
+        await stranger.PostBack();
+        Assert.Equal("login.aspx", stranger.Page);
+        Assert.DoesNotContain(dataset, stranger.Html);
     }
 
     [Fact]

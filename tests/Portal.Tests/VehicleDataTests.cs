@@ -51,7 +51,10 @@ public class VehicleDataTests
     {
         var vin = Db.Unique("V");
         AddDtc(vin, "W1", DateTime.Now);
-        var browser = new Browser();
+        var visitor = new Browser();
+        await visitor.Get("WebForm1.aspx");
+        Assert.Equal("login.aspx", visitor.Page);
+        var browser = await Browser.SignIn("Service");
         await browser.Get("WebForm1.aspx");
         Assert.Contains(vin, browser.Html);
         Assert.Contains("P0101,P0234", browser.Html);
@@ -70,6 +73,12 @@ public class VehicleDataTests
         await browser.Change("txtSearch", one);
         Assert.Contains(one, browser.Html);
         Assert.DoesNotContain(two, browser.Html);
+
+        // a postback after the session ended goes to the login page and lists nothing
+        var stranger = browser.Stranger();
+        await stranger.Change("txtSearch", two);
+        Assert.Equal("login.aspx", stranger.Page);
+        Assert.DoesNotContain(two, stranger.Html);
     }
 
     [Fact]
@@ -94,5 +103,11 @@ public class VehicleDataTests
         Assert.DoesNotContain("LiveParmeter", browser.Html);
         await browser.Change("txtSearch", Db.Unique("V"));
         Assert.DoesNotContain(vin, browser.Html);
+
+        // records that can't be read are reported
+        var unread = Db.Unique("V");
+        Db.Exec("INSERT INTO live_parameter (vin_number, ecu_name, live_parameter_json) VALUES (@p0, 'EDC17CV53', '{}')", unread);
+        await browser.Change("txtSearch", unread);
+        Assert.Equal("error: Failed, Please try again.", browser.Toastr);
     }
 }
