@@ -12,19 +12,18 @@ namespace GarviVan
         SqlConnection sqlConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString);
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
-
                 string script = "$(document).ready(function () { $('[id*=btnAddDealer]').click(); });";
                 ClientScript.RegisterStartupScript(this.GetType(), "load", script, true);
             }
@@ -78,9 +77,9 @@ namespace GarviVan
                     }
                   
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.ToString() + "')", true);
+                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Failed, Please try again')", true);
                 }
                 finally
                 {

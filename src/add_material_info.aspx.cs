@@ -14,22 +14,21 @@ namespace GarviVan
     public partial class add_material_info : System.Web.UI.Page
     {
         SqlConnection sqlConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString);
-        private static string[] arr = new string[12];
+        private string[] arr = new string[12];
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
-
                 string script = "$(document).ready(function () { $('[id*=btnAddMaterial]').click(); });";
                 ClientScript.RegisterStartupScript(this.GetType(), "load", script, true);
             }
@@ -44,6 +43,7 @@ namespace GarviVan
                     string permittedActivities = "Diagnostics, VCI Enable/Disable, Adjustment, Flashing";
 
                     int j = 0;
+                    ExcelPackage excelPackage = null;
                     try
                     {
                         //Open connection
@@ -57,7 +57,7 @@ namespace GarviVan
 
                         OfficeOpenXml.ExcelPackage.LicenseContext = LicenseContext.NonCommercial;
 
-                        ExcelPackage excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
+                        excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
                         ExcelWorksheet ws = excelPackage.Workbook.Worksheets[0];
 
                         for (var row = ws.Dimension.Start.Row + 1; row <= ws.Dimension.End.Row; row++)
@@ -117,6 +117,7 @@ namespace GarviVan
                             catch (Exception ex)
                             {
                                 Debug.Write(ex.ToString());
+                                ClientScript.RegisterStartupScript(this.GetType(), "toastr_error", "toastr.error('Failed, Please try again.','Failed',{positionClass: 'toast-center-center'}); ", true);
                             }
                         }
 
@@ -130,6 +131,7 @@ namespace GarviVan
                     finally
                     {
                         sqlConnection.Close();
+                        excelPackage?.Dispose();
                     }
 
                     

@@ -14,22 +14,21 @@ namespace GarviVan
     public partial class add_workshop_details_via_excel : System.Web.UI.Page
     {
         SqlConnection sqlConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString);
-        private static string[] arr = new string[14];
+        private string[] arr = new string[14];
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
-
                 string script = "$(document).ready(function () { $('[id*=btnAddDealer]').click(); });";
                 ClientScript.RegisterStartupScript(this.GetType(), "load", script, true);
             }
@@ -42,6 +41,8 @@ namespace GarviVan
             if (FileUploadProduct.HasFile)
             {
                 int j = 0;
+                bool failed = false;
+                ExcelPackage excelPackage = null;
                 try
                 {
                     ////Open connection
@@ -51,7 +52,7 @@ namespace GarviVan
 
                     OfficeOpenXml.ExcelPackage.LicenseContext = LicenseContext.NonCommercial;
 
-                    ExcelPackage excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
+                    excelPackage = new ExcelPackage(new FileInfo(pathToExcelFile));
                     ExcelWorksheet ws = excelPackage.Workbook.Worksheets[0];
                     for (var row = ws.Dimension.Start.Row + 1; row <= ws.Dimension.End.Row; row++)
                     {
@@ -59,6 +60,7 @@ namespace GarviVan
                         {
                             try
                             {
+                                arr[col - 1] = "";
                                 var value = ws.Cells[row, col].Value;
                                 if (value != null)
                                 {
@@ -74,7 +76,7 @@ namespace GarviVan
 
                         try
                         {
-                            var pattern = @"\d{10}";
+                            var pattern = @"^\d{10}$";
                             var regex = new Regex(pattern);
                             var match = regex.Match(arr[3]);
 
@@ -112,10 +114,18 @@ namespace GarviVan
                         }
                         catch (Exception ex)
                         {
+                            failed = true;
                         }
                     }
 
-                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Dealer Details Uploaded Successfully')", true);
+                    if (j > 0 && !failed)
+                    {
+                        System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Dealer Details Uploaded Successfully')", true);
+                    }
+                    else
+                    {
+                        System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('error')", true);
+                    }
 
                     ws.Dispose();
                     excelPackage.Dispose();
@@ -128,6 +138,7 @@ namespace GarviVan
                 finally
                 {
                     sqlConnection.Close();
+                    excelPackage?.Dispose();
                 }
             }
         }

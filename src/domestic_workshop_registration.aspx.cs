@@ -63,25 +63,20 @@ namespace GarviVan
         private string IPType, IPType2;
         protected void Page_Load(object sender, EventArgs e)
        {
-            if (!IsPostBack)
+            if (Session["id"] == null)
             {
+                Response.Redirect("login.aspx");
+            }
 
-                if (Session["id"] == null)
+         
+            else {
+
+                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
                 {
+                
+                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
                     Response.Redirect("login.aspx");
                 }
-
-             
-                else {
-
-                    if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
-                    {
-                    
-                        Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                        Response.Redirect("login.aspx");
-                    }
-                }
-
             }
         }
 
@@ -174,7 +169,7 @@ namespace GarviVan
 
         protected void btnAddWorkshop_Click(object sender, EventArgs e)
         {
-            if (code.Text.Trim() == "" || name.Text.Trim() == "" || contact.Text.Trim() == "" || mail.Text.Trim() == "" || city.Text.Trim() == "")
+            if (code.Text.Trim() == "" || name.Text.Trim() == "" || contact.Text.Trim() == "" || mail.Text.Trim() == "" || city.Text.Trim() == "" || city.Text == "Select City")
             {
                 ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.warning('Enter All Field.','Alert',{positionClass: 'toast-center-center'}); ", true);
             }

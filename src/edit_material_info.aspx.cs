@@ -19,17 +19,17 @@ namespace GarviVan
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
                 UpdateSerialNoList();
             }
         }
@@ -61,7 +61,7 @@ namespace GarviVan
                         }
                         catch (Exception ex)
                         {
-                            System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('" + ex.ToString() + "')", true);
+                            System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "alertMessage", "alert('Failed, Please try again')", true);
                         }
                     }
                 }
@@ -227,6 +227,7 @@ namespace GarviVan
                 {
                     Debug.WriteLine(ex.Message);
                     Debug.WriteLine(ex.ToString());
+                    ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.error('Failed, Please try again','Error',{positionClass: 'toast-center-center'}); ", true);
                 }
                 finally
                 {
@@ -289,7 +290,7 @@ namespace GarviVan
             }
             catch (Exception)
             {
-
+                ClientScript.RegisterStartupScript(this.GetType(), "toastr_message", "toastr.error('Failed, Please try again','Error',{positionClass: 'toast-center-center'}); ", true);
             }
             finally
             {

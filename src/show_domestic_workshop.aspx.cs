@@ -16,20 +16,19 @@ namespace GarviVan
         bool chk_Pass = false;
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString().Trim() != "Admin" && Session["role"].ToString().Trim() != "Plant")
+            {
+                Debug.WriteLine("Role:" + Session["role"].ToString().Trim());
+                Debug.WriteLine("Role:Admin");
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
-
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-                if (Session["role"].ToString().Trim() != "Admin" && Session["role"].ToString().Trim() != "Plant")
-                {
-                    Debug.WriteLine("Role:" + Session["role"].ToString().Trim());
-                    Debug.WriteLine("Role:Admin");
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
                 this.BindGrid();
             }
 
@@ -127,9 +126,15 @@ namespace GarviVan
             cmd.Parameters.AddWithValue("@State", state);
             cmd.Parameters.AddWithValue("@Address", address);
             cmd.Connection = sqlConnection;
-            sqlConnection.Open();
-            cmd.ExecuteNonQuery();
-            sqlConnection.Close();
+            try
+            {
+                sqlConnection.Open();
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
             GridView1.EditIndex = -1;
             this.BindGrid();
         }

@@ -18,18 +18,17 @@ namespace GarviVan
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             if (!IsPostBack)
             {
-
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
                 BindGrid();
             }
 
@@ -140,9 +139,15 @@ namespace GarviVan
           
             cmdUpdate.Connection = (SqlConnection)sqlConnection;
 
-            sqlConnection.Open();
-            cmdUpdate.ExecuteNonQuery();
-            sqlConnection.Close();
+            try
+            {
+                sqlConnection.Open();
+                cmdUpdate.ExecuteNonQuery();
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
 
             GridView1.EditIndex = -1;
             BindGrid();

@@ -17,17 +17,14 @@ namespace GarviVan
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!IsPostBack)
+            if (Session["id"] == null)
             {
-                if (Session["id"] == null)
-                {
-                    Response.Redirect("login.aspx");
-                }
-                if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
-                {
-                    Session["toastrMessage"] = "Failed, You don't have permission to access the page";
-                    Response.Redirect("login.aspx");
-                }
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
             }
             // Bind the GridView with data when the page loads
             BindGrid();

@@ -10,6 +10,15 @@ namespace GarviVan
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["id"] == null)
+            {
+                Response.Redirect("login.aspx");
+            }
+            if (Session["role"].ToString() != "Admin" && Session["role"].ToString() != "Plant")
+            {
+                Session["toastrMessage"] = "Failed, You don't have permission to access the page";
+                Response.Redirect("login.aspx");
+            }
             this.BindGrid();
         }
 
@@ -24,6 +33,17 @@ namespace GarviVan
             {
                 using (SqlCommand cmd = new SqlCommand("EscanGetAllWorkshopDetails", con))
                 {
+                    if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
+                    {
+                        cmd.CommandText = "EscanGetWorkshopDetails";
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                    }
+                    else if (!string.IsNullOrEmpty(txtdtp1.Text.Trim()) && !string.IsNullOrEmpty(txtdtp2.Text.Trim()))
+                    {
+                        cmd.CommandText = "GetEscanDTCByDate";
+                        cmd.Parameters.AddWithValue("@p_from_date1", txtdtp1.Text.Trim());
+                        cmd.Parameters.AddWithValue("@p_to_date1", txtdtp2.Text.Trim());
+                    }
                     using (SqlDataAdapter sda = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;

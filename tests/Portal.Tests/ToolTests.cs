@@ -20,6 +20,12 @@ public class ToolTests
         Assert.Equal("success: Material details added successfully.", browser.Toastr);
         Assert.Equal(2L, Db.Scalar("SELECT COUNT(*) FROM tool WHERE tool_serial_no IN (@p0, @p1) AND status = 1 AND workshop_id IS NULL AND permitted_activities = 'Diagnostics, VCI Enable/Disable, Adjustment, Flashing'", first, second));
         Assert.Equal(0, Db.Scalar("SELECT status FROM tool WHERE tool_serial_no = @p0", stored));
+
+        // a row that can't be stored is reported
+        await browser.Get("add_material_info.aspx");
+        browser.Attach("FileUploadProduct", "tools.xlsx", Workbook.Of(new[] { "Serial" }, new[] { string.Join(" ", first, second, stored, first, second, stored) }));
+        await browser.Click("btnAddMaterial");
+        Assert.Contains("toastr.error('Failed, Please try again.'", browser.Html);
     }
 
     [Fact]
@@ -35,6 +41,12 @@ public class ToolTests
         await browser.Change("txtSearch", two);
         Assert.Contains(two, browser.Html);
         Assert.DoesNotContain(one, browser.Html);
+
+        // a postback after the session ended goes to the login page and lists nothing
+        var stranger = browser.Stranger();
+        await stranger.Change("txtSearch", one);
+        Assert.Equal("login.aspx", stranger.Page);
+        Assert.DoesNotContain(one, stranger.Html);
     }
 
     [Fact]
@@ -85,6 +97,14 @@ public class ToolTests
         Assert.Equal("on", browser.Value("chkDiagnostics"));
         Assert.Equal("", browser.Value("chkVCI"));
         Assert.Equal("", browser.Value("chkFlashing"));
+
+        // activities that can't be read are reported
+        var unread = Db.Unique("W");
+        AddWorkshop(unread);
+        Db.Exec("INSERT INTO tool (tool_serial_no, workshop_id) VALUES (@p0, @p1)", Db.Unique("T"), unread);
+        browser.Set("txtWorkshopId1", unread);
+        await browser.Click("btnEnter");
+        Assert.Equal("error: Failed, Please try again", browser.Toastr);
     }
 
     [Fact]
@@ -101,6 +121,9 @@ public class ToolTests
         browser.Set("txtToolSerialNo", serial);
         await browser.Click("btnEnterSerialNo");
         Assert.Contains("value=\"Deactivate\"", browser.Html);
+        // a postback after the session ended goes to the login page and changes nothing
+        await browser.Stranger().Click("btnStatus");
+        Assert.Equal(1, Db.Scalar("SELECT status FROM tool WHERE tool_serial_no = @p0", serial));
         await browser.Click("btnStatus");
         Assert.Equal("success: Status updated successfully with tool serial no.", browser.Toastr);
         Assert.Equal(0, Db.Scalar("SELECT status FROM tool WHERE tool_serial_no = @p0", serial));
