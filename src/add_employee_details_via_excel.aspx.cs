@@ -110,7 +110,6 @@ namespace GarviVan
                     }
 
                     ws.Dispose();
-                    excelPackage.Dispose();
                 }
                 catch (Exception ex)
                 {

@@ -122,7 +122,6 @@ namespace GarviVan
                         }
 
                         ws.Dispose();
-                        excelPackage.Dispose();
                     }
                     catch (Exception ex)
                     {

@@ -128,7 +128,6 @@ namespace GarviVan
                     }
 
                     ws.Dispose();
-                    excelPackage.Dispose();
                 }
                 catch (Exception ex)
                 {
