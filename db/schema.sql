@@ -21,10 +21,17 @@ INSERT IGNORE INTO login_role (id, name) VALUES (1, 'Admin'), (2, 'Workshop'), (
 
 DELIMITER $$
 
+-- A password is kept as a salted SHA-256 hash: 16 hex digits of salt, '$', the hash of salt and password
+DROP FUNCTION IF EXISTS PasswordHash $$
+CREATE FUNCTION PasswordHash(Salt VARCHAR(16), Password VARCHAR(100)) RETURNS VARCHAR(100) DETERMINISTIC
+BEGIN
+    RETURN CONCAT(Salt, '$', SHA2(CONCAT(Salt, Password), 256));
+END $$
+
 DROP PROCEDURE IF EXISTS MappingLogin $$
 CREATE PROCEDURE MappingLogin(IN Username VARCHAR(100), IN Password VARCHAR(100))
 BEGIN
-    SELECT u.id, u.role, u.name FROM login_user u WHERE u.user_name = Username AND u.password = Password;
+    SELECT u.id, u.role, u.name FROM login_user u WHERE u.user_name = Username AND u.password = PasswordHash(SUBSTRING_INDEX(u.password, '$', 1), Password);
 END $$
 
 DELIMITER ;
@@ -41,26 +48,27 @@ END $$
 DROP PROCEDURE IF EXISTS InsertUserdata $$
 CREATE PROCEDURE InsertUserdata(IN Name VARCHAR(100), IN UserName VARCHAR(100), IN Password VARCHAR(100), IN Role VARCHAR(50))
 BEGIN
-    INSERT INTO login_user (name, user_name, password, role) VALUES (Name, UserName, Password, Role);
+    INSERT INTO login_user (name, user_name, password, role) VALUES (Name, UserName, PasswordHash(HEX(RANDOM_BYTES(8)), Password), Role);
 END $$
 
 DROP PROCEDURE IF EXISTS GetUserDetails $$
 CREATE PROCEDURE GetUserDetails()
 BEGIN
-    SELECT u.id, u.name, u.user_name, u.password, u.role FROM login_user u ORDER BY u.id DESC;
+    SELECT u.id, u.name, u.user_name, u.role FROM login_user u ORDER BY u.id DESC;
 END $$
 
 DROP PROCEDURE IF EXISTS GetUserDetailsOnSearch $$
 CREATE PROCEDURE GetUserDetailsOnSearch(IN Name VARCHAR(100))
 BEGIN
-    SELECT u.id, u.name, u.user_name, u.password, u.role FROM login_user u
+    SELECT u.id, u.name, u.user_name, u.role FROM login_user u
     WHERE u.name LIKE CONCAT('%', Name, '%') OR u.user_name LIKE CONCAT('%', Name, '%') ORDER BY u.id DESC;
 END $$
 
 DROP PROCEDURE IF EXISTS UpdateUserDetails $$
 CREATE PROCEDURE UpdateUserDetails(IN UserId INT, IN Name VARCHAR(100), IN UserName VARCHAR(100), IN Password VARCHAR(100), IN Role VARCHAR(50))
 BEGIN
-    UPDATE login_user u SET u.name = Name, u.user_name = UserName, u.password = Password, u.role = Role WHERE u.id = UserId;
+    UPDATE login_user u SET u.name = Name, u.user_name = UserName, u.role = Role,
+        u.password = IF(Password = '', u.password, PasswordHash(HEX(RANDOM_BYTES(8)), Password)) WHERE u.id = UserId;
 END $$
 
 DROP PROCEDURE IF EXISTS DeleteUserDetails $$
@@ -70,6 +78,9 @@ BEGIN
 END $$
 
 DELIMITER ;
+
+-- passwords stored before they were hashed
+UPDATE login_user u SET u.password = PasswordHash(HEX(RANDOM_BYTES(8)), u.password) WHERE u.password NOT REGEXP '^[0-9A-F]{16}[$][0-9a-f]{64}$';
 
 -- Employees (add_employee, add_employee_details_via_excel, show_employee)
 CREATE TABLE IF NOT EXISTS employee (

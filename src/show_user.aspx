@@ -17,10 +17,9 @@
                 <EditItemTemplate><asp:TextBox ID="txtUserName" runat="server" Text='<%# Eval("user_name") %>'></asp:TextBox></EditItemTemplate>
             </asp:TemplateField>
             <asp:TemplateField HeaderText="Password">
-                <ItemTemplate><%# Eval("password") %></ItemTemplate>
                 <EditItemTemplate>
-                    <asp:TextBox ID="txtPassword" runat="server" Text='<%# Eval("password") %>'></asp:TextBox>
-                    <asp:CustomValidator ID="CustomValidator1" runat="server" ControlToValidate="txtPassword" OnServerValidate="UserCustomValidate" ValidateEmptyText="true"
+                    <asp:TextBox ID="txtPassword" runat="server" TextMode="Password"></asp:TextBox>
+                    <asp:CustomValidator ID="CustomValidator1" runat="server" ControlToValidate="txtPassword" OnServerValidate="UserCustomValidate"
                         Display="Dynamic" ErrorMessage="Weak password"></asp:CustomValidator>
                 </EditItemTemplate>
             </asp:TemplateField>

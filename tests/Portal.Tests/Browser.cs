@@ -26,16 +26,20 @@ public class Browser
     {
         var user = Db.Unique("u");
         AddUser(user, role);
+        return await SignIn(user, "Test@123");
+    }
+
+    public static async Task<Browser> SignIn(string user, string password)
+    {
         var browser = new Browser();
         await browser.Get("login.aspx");
-        browser.Set("username", user).Set("password", "Test@123");
+        browser.Set("username", user).Set("password", password);
         await browser.Click("btnLogin1");
         return browser;
     }
 
     // a user whose name is also the user name, password Test@123
-    public static void AddUser(string user, string role) =>
-        Db.Exec("INSERT INTO login_user (name, user_name, password, role) VALUES (@p0, @p0, 'Test@123', @p1)", user, role);
+    public static void AddUser(string user, string role) => Db.Exec("CALL InsertUserdata(@p0, @p0, 'Test@123', @p1)", user, role);
 
     public async Task<string> Get(string path) => await Read(await client.GetAsync(path));
 

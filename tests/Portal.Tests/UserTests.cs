@@ -18,6 +18,9 @@ public class UserTests
         var browser = await AddUserPage(user, "Good@123");
         Assert.Equal("success: User details added successfully.", browser.Toastr);
         Assert.Equal("Service", Db.Scalar("SELECT role FROM login_user WHERE user_name = @p0", user));
+        // the password is kept hashed, and signs in
+        Assert.DoesNotContain("Good@123", (string)Db.Scalar("SELECT password FROM login_user WHERE user_name = @p0", user));
+        Assert.Equal("homepage.aspx", (await Browser.SignIn(user, "Good@123")).Page);
     }
 
     [Fact]
@@ -68,6 +71,14 @@ public class UserTests
         browser.Set("txtName", "After").Set("ddlRole", "Workshop");
         await browser.Link("Update");
         Assert.Equal("Workshop", Db.Scalar("SELECT role FROM login_user WHERE user_name = @p0 AND name = 'After'", user));
+        // a password left empty stays; a new one is kept hashed, and the old one no longer signs in
+        Assert.Equal("homepage.aspx", (await Browser.SignIn(user, "Test@123")).Page);
+        await browser.Link("Edit");
+        browser.Set("txtPassword", "Newer@456");
+        await browser.Link("Update");
+        Assert.DoesNotContain("Newer@456", (string)Db.Scalar("SELECT password FROM login_user WHERE user_name = @p0", user));
+        Assert.Equal("homepage.aspx", (await Browser.SignIn(user, "Newer@456")).Page);
+        Assert.Equal("login.aspx", (await Browser.SignIn(user, "Test@123")).Page);
     }
 
     [Fact]
