@@ -88,13 +88,16 @@ namespace GarviVan
             }
 
             // check firebase app initialized or not
-            if (FirebaseApp.DefaultInstance == null)
+            lock (typeof(FirebaseApp))
             {
-                FirebaseApp.Create(new AppOptions()
+                if (FirebaseApp.DefaultInstance == null)
                 {
-                    Credential = GoogleCredential.FromFile(relativePathToKeyFile),
-                });
+                    FirebaseApp.Create(new AppOptions()
+                    {
+                        Credential = GoogleCredential.FromFile(relativePathToKeyFile),
+                    });
 
+                }
             }
         }
         
@@ -332,7 +335,7 @@ namespace GarviVan
 
                                         }
                                     }
-                                    
+                                    storageClient.Dispose();
 
                             }
                             else
@@ -439,6 +442,7 @@ namespace GarviVan
                             var storageClient = new StorageClientBuilder { Credential = GoogleCredential.FromFile(firebaseKeyFilePath), BaseUri = ConfigurationManager.AppSettings["StorageBaseUri"] }.Build();
                             var memoryStream = new MemoryStream();
                             storageClient.DownloadObject(bucketName, objectName, memoryStream);
+                            storageClient.Dispose();
 
                             // get local folder path
                             string folderPath = HostingEnvironment.MapPath("~/" + SelectEcu.SelectedValue + "/");

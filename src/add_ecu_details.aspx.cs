@@ -72,13 +72,16 @@ namespace GarviVan
                 Response.Redirect("login.aspx");
             }
             //  check firebase app initialized or not
-            if (FirebaseApp.DefaultInstance == null)
+            lock (typeof(FirebaseApp))
             {
-                FirebaseApp.Create(new AppOptions()
+                if (FirebaseApp.DefaultInstance == null)
                 {
-                    Credential = GoogleCredential.FromFile(relativePathToKeyFile),
-                });
+                    FirebaseApp.Create(new AppOptions()
+                    {
+                        Credential = GoogleCredential.FromFile(relativePathToKeyFile),
+                    });
 
+                }
             }
         }
         
@@ -108,6 +111,7 @@ namespace GarviVan
                             var storageClient = new StorageClientBuilder { Credential = GoogleCredential.FromFile(firebaseKeyFilePath), BaseUri = ConfigurationManager.AppSettings["StorageBaseUri"] }.Build();
 
                             var dataObject = storageClient.UploadObject(firebaseBucketPath, destinationPath, null, fileStream);
+                            storageClient.Dispose();
                             if (dataObject != null)
                             {
                                 upload_status = "success";
