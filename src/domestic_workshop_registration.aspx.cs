@@ -22,34 +22,15 @@ using System.Web.Hosting;
 using System.Web.Configuration;
 using System.Web.Management;
 using System.Web.UI.MobileControls;
-using System.Web.UI.WebControls.WebParts;
-using System.Web.UI.WebControls;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
-using System.Web.UI;
-using System.Configuration;
-using System.Data;
-using System.Linq;
-using System.Web;
-using System.Data.SqlClient;
 using OfficeOpenXml;
 using System.Web.UI.DataVisualization.Charting;
-using System.Data.OleDb;
-using System.Web.UI.WebControls;
-using System.Web.UI;
 using System.Windows.Forms;
 using FirebaseAdmin;
 using Google.Apis.Auth.OAuth2;
 using Google.Cloud.Storage.V1;
 using Google.Apis.Storage.v1;
 using Google.Apis.Upload;
-using Google.Cloud.Storage.V1;
-using Google.Apis.Storage.v1;
-using System.Data.SqlClient;
-using System.Configuration;
 using System.IO.Packaging;
-using System.Net.Mail;
 
 
 
