@@ -39,7 +39,7 @@ namespace GarviVan
                 else if (!string.IsNullOrEmpty(txtSearchWorkshop.Text.Trim()))
                 {
                     cmd = new SqlCommand("GetEscanDTCDetailsOnUserId", con);
-                    cmd.Parameters.AddWithValue("@WorkshopId", txtSearchWorkshop.Text.Trim().ToString());
+                    cmd.Parameters.AddWithValue("@WorkshopId", txtSearchWorkshop.Text.Trim());
                 }
                 else if (!string.IsNullOrEmpty(txtdtp1.Text.Trim()) && !string.IsNullOrEmpty(txtdtp2.Text.Trim()))
                 {
@@ -78,7 +78,7 @@ namespace GarviVan
                     using (SqlDataAdapter sda = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
-                        cmd.Parameters.AddWithValue("@Vin", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@Vin", txtSearch.Text.Trim());
                         cmd.Connection = con;
                         sda.SelectCommand = cmd;
                         using (DataTable dt = new DataTable())
@@ -154,7 +154,7 @@ namespace GarviVan
                     using (SqlDataAdapter sda = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
-                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearchWorkshop.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearchWorkshop.Text.Trim());
                         cmd.Connection = con;
                         sda.SelectCommand = cmd;
                         using (DataTable dt = new DataTable())

@@ -63,7 +63,7 @@ namespace GarviVan
 
         protected void Select2_SelectedIndexChanged1(object sender, EventArgs e)
         {
-            IPType = Select2.SelectedItem.Value.ToString();
+            IPType = Select2.SelectedItem.Value;
             state1.Items.Clear();
             state1.Items.Add(new ListItem("Select State", "Select State"));
             if (IPType == "Select Zone")
@@ -79,7 +79,7 @@ namespace GarviVan
 
         protected void state1_SelectedIndexChanged1(object sender, EventArgs e)
         {
-            IPType2 = state1.SelectedItem.Value.ToString();
+            IPType2 = state1.SelectedItem.Value;
             city.Items.Clear();
             city.Items.Add(new ListItem("Select City", "Select City"));
             if (IPType2 == "Select State")
@@ -170,9 +170,9 @@ namespace GarviVan
                         cmd.Parameters.AddWithValue("@EmailId", mail.Text.Trim());
                         cmd.Parameters.AddWithValue("@Type", workshop_type);
                         cmd.Parameters.AddWithValue("@Country", "India");
-                        cmd.Parameters.AddWithValue("@Location", city.SelectedValue.ToString());
-                        cmd.Parameters.AddWithValue("@Zone", Select2.SelectedValue.ToString());
-                        cmd.Parameters.AddWithValue("@State", state1.SelectedValue.ToString());
+                        cmd.Parameters.AddWithValue("@Location", city.SelectedValue);
+                        cmd.Parameters.AddWithValue("@Zone", Select2.SelectedValue);
+                        cmd.Parameters.AddWithValue("@State", state1.SelectedValue);
                         cmd.Parameters.AddWithValue("@Address", address.Text);
                     
 

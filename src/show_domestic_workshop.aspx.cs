@@ -49,7 +49,7 @@ namespace GarviVan
                     {
                         cmd.CommandText = "EscanGetWorkshopDetails";
                         cmd.Parameters.Clear();
-                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim());
                     }
                     using (SqlDataAdapter sda = new SqlDataAdapter())
                     {
@@ -77,7 +77,7 @@ namespace GarviVan
                     using (SqlDataAdapter sda = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
-                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim());
                         cmd.Connection = con;
                         sda.SelectCommand = cmd;
                         using (DataTable dt = new DataTable())

@@ -46,7 +46,7 @@ namespace GarviVan
                     if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
                     {
                         cmd.CommandText = "BelteroGetEmployeeDetailsById";
-                        cmd.Parameters.AddWithValue("@EmployeeId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@EmployeeId", txtSearch.Text.Trim());
                     }
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
@@ -71,7 +71,7 @@ namespace GarviVan
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
-                        cmd.Parameters.AddWithValue("@EmployeeId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@EmployeeId", txtSearch.Text.Trim());
                         cmd.Connection = con;
                         adapter.SelectCommand = cmd;
                         using (DataTable dt = new DataTable())
@@ -110,7 +110,7 @@ namespace GarviVan
             try
             {
                 Debug.WriteLine("Test1");
-                GridViewRow row = (GridViewRow)GridView1.Rows[e.RowIndex];
+                GridViewRow row = GridView1.Rows[e.RowIndex];
                 
                 string UserId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
                 string WorkshopName = (row.FindControl("txtWorkshopName") as TextBox).Text;
@@ -122,7 +122,7 @@ namespace GarviVan
                 string country = (row.FindControl("txtCountry") as TextBox).Text;
                 SqlCommand cmdUpdate = new SqlCommand("UpdateEmployeeDetails", sqlConnection);
                 cmdUpdate.CommandType = System.Data.CommandType.StoredProcedure;
-                cmdUpdate.Connection = (SqlConnection)sqlConnection;
+                cmdUpdate.Connection = sqlConnection;
 
                 sqlConnection.Open();
                 cmdUpdate.Parameters.AddWithValue("@EmployeeId", UserId);

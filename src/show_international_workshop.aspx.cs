@@ -50,7 +50,7 @@ namespace GarviVan
                     {
                         cmd.CommandText = "EscanGetWorkshopDetails";
                         cmd.Parameters.Clear();
-                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim());
                     }
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
@@ -75,7 +75,7 @@ namespace GarviVan
                     using (SqlDataAdapter adapter = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
-                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim());
                         cmd.Connection = con;
                         adapter.SelectCommand = cmd;
                         using (DataTable dt = new DataTable())
@@ -113,7 +113,7 @@ namespace GarviVan
         protected void OnRowUpdating(object sender, GridViewUpdateEventArgs e)
         {
 
-            GridViewRow row = (GridViewRow)GridView1.Rows[e.RowIndex];
+            GridViewRow row = GridView1.Rows[e.RowIndex];
 
             string UserId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
             string WorkshopName = (row.FindControl("txtWorkshopName") as TextBox).Text;
@@ -137,7 +137,7 @@ namespace GarviVan
             cmdUpdate.Parameters.AddWithValue("@Address", Address);
            
           
-            cmdUpdate.Connection = (SqlConnection)sqlConnection;
+            cmdUpdate.Connection = sqlConnection;
 
             try
             {

@@ -62,7 +62,7 @@ namespace GarviVan
                         using (SqlDataAdapter adapter = new SqlDataAdapter())
                         {
                             cmd.CommandType = CommandType.StoredProcedure;
-                            cmd.Parameters.AddWithValue("@VinNumber", txtSearch.Text.Trim().ToString());
+                            cmd.Parameters.AddWithValue("@VinNumber", txtSearch.Text.Trim());
                             cmd.Connection = con;
                             adapter.SelectCommand = cmd;
                             using (DataTable dt = new DataTable())

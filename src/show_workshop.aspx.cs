@@ -36,7 +36,7 @@ namespace GarviVan
                     if (!string.IsNullOrEmpty(txtSearch.Text.Trim()))
                     {
                         cmd.CommandText = "EscanGetWorkshopDetails";
-                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim());
                     }
                     else if (!string.IsNullOrEmpty(txtdtp1.Text.Trim()) && !string.IsNullOrEmpty(txtdtp2.Text.Trim()))
                     {
@@ -69,7 +69,7 @@ namespace GarviVan
                     using (SqlDataAdapter sda = new SqlDataAdapter())
                     {
                         cmd.CommandType = CommandType.StoredProcedure;
-                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim().ToString());
+                        cmd.Parameters.AddWithValue("@WorkshopId", txtSearch.Text.Trim());
                         cmd.Connection = con;
                         sda.SelectCommand = cmd;
                         
