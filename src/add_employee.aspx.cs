@@ -30,18 +30,18 @@ namespace GarviVan
                 {
                    
                     sqlConnection.Open();
-                    SqlCommand addressCmd = new SqlCommand("InsertEmployeeDetails", sqlConnection);
-                    addressCmd.CommandType = System.Data.CommandType.StoredProcedure;
-                    addressCmd.Parameters.AddWithValue("@EmployeeId", code.Text);
-                    addressCmd.Parameters.AddWithValue("@EmployeeName", name.Text);
-                    addressCmd.Parameters.AddWithValue("@MobileNo", contact.Text.Trim());
-                    addressCmd.Parameters.AddWithValue("@EmailId", mail.Text.Trim());
-                    addressCmd.Parameters.AddWithValue("@Country", country.Text);
-                    addressCmd.Parameters.AddWithValue("@Location", location.Text);
-                    addressCmd.Parameters.AddWithValue("@State", state.Text);
-                    addressCmd.Parameters.AddWithValue("@Address", address.Text);
+                    SqlCommand insertCmd = new SqlCommand("InsertEmployeeDetails", sqlConnection);
+                    insertCmd.CommandType = System.Data.CommandType.StoredProcedure;
+                    insertCmd.Parameters.AddWithValue("@EmployeeId", code.Text);
+                    insertCmd.Parameters.AddWithValue("@EmployeeName", name.Text);
+                    insertCmd.Parameters.AddWithValue("@MobileNo", contact.Text.Trim());
+                    insertCmd.Parameters.AddWithValue("@EmailId", mail.Text.Trim());
+                    insertCmd.Parameters.AddWithValue("@Country", country.Text);
+                    insertCmd.Parameters.AddWithValue("@Location", location.Text);
+                    insertCmd.Parameters.AddWithValue("@State", state.Text);
+                    insertCmd.Parameters.AddWithValue("@Address", address.Text);
 
-                    int j = addressCmd.ExecuteNonQuery();
+                    int j = insertCmd.ExecuteNonQuery();
 
                     if (j > 0)
                     {

@@ -79,18 +79,18 @@ namespace GarviVan
                                 if (IsValidEmail(arr[4]) == true)
                                 {
                                     ////INSERT into employee table
-                                    SqlCommand addressCmd = new SqlCommand("InsertEmployeeDetails", sqlConnection);
-                                    addressCmd.CommandType = System.Data.CommandType.StoredProcedure;
-                                    addressCmd.Parameters.AddWithValue("@EmployeeId", arr[1]);
-                                    addressCmd.Parameters.AddWithValue("@EmployeeName", arr[2]);
-                                    addressCmd.Parameters.AddWithValue("@MobileNo", arr[3]);
-                                    addressCmd.Parameters.AddWithValue("@EmailId", arr[4]);
-                                    addressCmd.Parameters.AddWithValue("@Country", "");
-                                    addressCmd.Parameters.AddWithValue("@Location", "");
-                                    addressCmd.Parameters.AddWithValue("@State", "");
-                                    addressCmd.Parameters.AddWithValue("@Address", "");
+                                    SqlCommand insertCmd = new SqlCommand("InsertEmployeeDetails", sqlConnection);
+                                    insertCmd.CommandType = System.Data.CommandType.StoredProcedure;
+                                    insertCmd.Parameters.AddWithValue("@EmployeeId", arr[1]);
+                                    insertCmd.Parameters.AddWithValue("@EmployeeName", arr[2]);
+                                    insertCmd.Parameters.AddWithValue("@MobileNo", arr[3]);
+                                    insertCmd.Parameters.AddWithValue("@EmailId", arr[4]);
+                                    insertCmd.Parameters.AddWithValue("@Country", "");
+                                    insertCmd.Parameters.AddWithValue("@Location", "");
+                                    insertCmd.Parameters.AddWithValue("@State", "");
+                                    insertCmd.Parameters.AddWithValue("@Address", "");
 
-                                    j = addressCmd.ExecuteNonQuery();
+                                    j = insertCmd.ExecuteNonQuery();
                                 }
                             }
                         }

@@ -41,20 +41,20 @@ namespace GarviVan
                 {
                     string type = "International";
                     sqlConnection.Open();
-                    SqlCommand addressCmd = new SqlCommand("InsertWorkshopDetails", sqlConnection);
-                    addressCmd.CommandType = System.Data.CommandType.StoredProcedure;
-                    addressCmd.Parameters.AddWithValue("@Workshopid", code.Text);
-                    addressCmd.Parameters.AddWithValue("@WorkshopName", name.Text);
-                    addressCmd.Parameters.AddWithValue("@MobileNo", contact.Text.Trim());
-                    addressCmd.Parameters.AddWithValue("@EmailId", mail.Text.Trim());
-                    addressCmd.Parameters.AddWithValue("@Type", type);
-                    addressCmd.Parameters.AddWithValue("@Country", country.Text);
-                    addressCmd.Parameters.AddWithValue("@Location", location.Text);
-                    addressCmd.Parameters.AddWithValue("@Zone", "");
-                    addressCmd.Parameters.AddWithValue("@State", state.Text);
-                    addressCmd.Parameters.AddWithValue("@Address", address.Text);
+                    SqlCommand insertCmd = new SqlCommand("InsertWorkshopDetails", sqlConnection);
+                    insertCmd.CommandType = System.Data.CommandType.StoredProcedure;
+                    insertCmd.Parameters.AddWithValue("@Workshopid", code.Text);
+                    insertCmd.Parameters.AddWithValue("@WorkshopName", name.Text);
+                    insertCmd.Parameters.AddWithValue("@MobileNo", contact.Text.Trim());
+                    insertCmd.Parameters.AddWithValue("@EmailId", mail.Text.Trim());
+                    insertCmd.Parameters.AddWithValue("@Type", type);
+                    insertCmd.Parameters.AddWithValue("@Country", country.Text);
+                    insertCmd.Parameters.AddWithValue("@Location", location.Text);
+                    insertCmd.Parameters.AddWithValue("@Zone", "");
+                    insertCmd.Parameters.AddWithValue("@State", state.Text);
+                    insertCmd.Parameters.AddWithValue("@Address", address.Text);
 
-                    int j = addressCmd.ExecuteNonQuery();
+                    int j = insertCmd.ExecuteNonQuery();
 
                     if (j > 0)
                     {

@@ -91,12 +91,12 @@ namespace GarviVan
                                         if (!readCheck.HasRows)
                                         {
                                             readCheck.Close();
-                                            SqlCommand addressCmd = new SqlCommand("EscanInsertToolDetails", sqlConnection);
-                                            addressCmd.CommandType = System.Data.CommandType.StoredProcedure;
-                                            addressCmd.Parameters.AddWithValue("@ToolSerialNo", arr[1]);
-                                            addressCmd.Parameters.AddWithValue("@PermittedActivities", permittedActivities);
+                                            SqlCommand insertCmd = new SqlCommand("EscanInsertToolDetails", sqlConnection);
+                                            insertCmd.CommandType = System.Data.CommandType.StoredProcedure;
+                                            insertCmd.Parameters.AddWithValue("@ToolSerialNo", arr[1]);
+                                            insertCmd.Parameters.AddWithValue("@PermittedActivities", permittedActivities);
 
-                                            j = addressCmd.ExecuteNonQuery();
+                                            j = insertCmd.ExecuteNonQuery();
 
                                             if (j > 0)
                                             {

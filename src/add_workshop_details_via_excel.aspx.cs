@@ -95,20 +95,20 @@ namespace GarviVan
                                     }
 
                                     ////INSERT into dealer table
-                                    SqlCommand addressCmd = new SqlCommand("InsertWorkshopDetails", sqlConnection);
-                                    addressCmd.CommandType = System.Data.CommandType.StoredProcedure;
-                                    addressCmd.Parameters.AddWithValue("@Workshopid", arr[1]);
-                                    addressCmd.Parameters.AddWithValue("@WorkshopName", arr[2]);
-                                    addressCmd.Parameters.AddWithValue("@MobileNo", arr[3]);
-                                    addressCmd.Parameters.AddWithValue("@EmailId", arr[4]);
-                                    addressCmd.Parameters.AddWithValue("@Type", type);
-                                    addressCmd.Parameters.AddWithValue("@Country", arr[5]);
-                                    addressCmd.Parameters.AddWithValue("@Location", arr[7]);
-                                    addressCmd.Parameters.AddWithValue("@Zone", "");
-                                    addressCmd.Parameters.AddWithValue("@State", arr[6]);
-                                    addressCmd.Parameters.AddWithValue("@Address", arr[8]);
+                                    SqlCommand insertCmd = new SqlCommand("InsertWorkshopDetails", sqlConnection);
+                                    insertCmd.CommandType = System.Data.CommandType.StoredProcedure;
+                                    insertCmd.Parameters.AddWithValue("@Workshopid", arr[1]);
+                                    insertCmd.Parameters.AddWithValue("@WorkshopName", arr[2]);
+                                    insertCmd.Parameters.AddWithValue("@MobileNo", arr[3]);
+                                    insertCmd.Parameters.AddWithValue("@EmailId", arr[4]);
+                                    insertCmd.Parameters.AddWithValue("@Type", type);
+                                    insertCmd.Parameters.AddWithValue("@Country", arr[5]);
+                                    insertCmd.Parameters.AddWithValue("@Location", arr[7]);
+                                    insertCmd.Parameters.AddWithValue("@Zone", "");
+                                    insertCmd.Parameters.AddWithValue("@State", arr[6]);
+                                    insertCmd.Parameters.AddWithValue("@Address", arr[8]);
 
-                                    j = addressCmd.ExecuteNonQuery();
+                                    j = insertCmd.ExecuteNonQuery();
                                 }
                             }
                         }

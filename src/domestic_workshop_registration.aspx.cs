@@ -41,7 +41,7 @@ namespace GarviVan
         private static string[] arr = new string[12];
         private SqlConnection sqlConnection = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString);
         private string sql1;
-        private string IPType, IPType2;
+        private string selectedZone, selectedState;
         protected void Page_Load(object sender, EventArgs e)
        {
             if (Session["id"] == null)
@@ -63,37 +63,37 @@ namespace GarviVan
 
         protected void Select2_SelectedIndexChanged1(object sender, EventArgs e)
         {
-            IPType = Select2.SelectedItem.Value;
+            selectedZone = Select2.SelectedItem.Value;
             state1.Items.Clear();
             state1.Items.Add(new ListItem("Select State", "Select State"));
-            if (IPType == "Select Zone")
+            if (selectedZone == "Select Zone")
             {
 
 
             }
             else
             {
-                Get_State(IPType);
+                Get_State(selectedZone);
             }
         }
 
         protected void state1_SelectedIndexChanged1(object sender, EventArgs e)
         {
-            IPType2 = state1.SelectedItem.Value;
+            selectedState = state1.SelectedItem.Value;
             city.Items.Clear();
             city.Items.Add(new ListItem("Select City", "Select City"));
-            if (IPType2 == "Select State")
+            if (selectedState == "Select State")
             {
 
             }
             else
             {
-                Get_City(IPType2); 
+                Get_City(selectedState); 
             }
 
         }
 
-        private void Get_State(string s)
+        private void Get_State(string zone)
         {
 
             try
@@ -106,7 +106,7 @@ namespace GarviVan
                         {
 
                             cmd.CommandType = CommandType.StoredProcedure;
-                            cmd.Parameters.AddWithValue("@Zone", s);
+                            cmd.Parameters.AddWithValue("@Zone", zone);
                             adp.SelectCommand = cmd;
 
                             using (DataTable dt = new DataTable())
@@ -214,13 +214,13 @@ namespace GarviVan
         }
         }
 
-        private void Get_City(string s1)
+        private void Get_City(string state)
         {
             using (SqlConnection conn = new SqlConnection(ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
             {
                 using (SqlCommand cmd = new SqlCommand("SELECT A.city_name from City_Name AS A LEFT JOIN ANDRSTATEZONE AS B ON(A.state_id = B.STATE_id) WHERE B.STATE = @State"))
                 {
-                    cmd.Parameters.AddWithValue("@State", s1);
+                    cmd.Parameters.AddWithValue("@State", state);
 
                     try
                     {

@@ -155,25 +155,25 @@ namespace GarviVan
                 string selectedActivities = "";
                 List<string> selectedActivityIds = new List<string>();
                 List<string> selectedActivityNames = new List<string>();
-                List<string> list2 = new List<string>() { "Diagnostics", "VCI Enable/Disable", "Adjustment", "Flashing" };
+                List<string> activities = new List<string>() { "Diagnostics", "VCI Enable/Disable", "Adjustment", "Flashing" };
                 // Find controls all checkboxes inside the ContentPlaceHolder
                 if (contentPlaceHolder != null)
                 {
-                    foreach (string ct in list2)
+                    foreach (string activity in activities)
                     {
-                        CheckBox chkBox2;
-                        if (ct.Contains("VCI"))
+                        CheckBox chkBox;
+                        if (activity.Contains("VCI"))
                         {
-                            chkBox2 = contentPlaceHolder.FindControl("chkVCI") as CheckBox;
+                            chkBox = contentPlaceHolder.FindControl("chkVCI") as CheckBox;
                         }
                         else
                         {
-                            chkBox2 = contentPlaceHolder.FindControl("chk" + ct.Replace(" ", "")) as CheckBox;
+                            chkBox = contentPlaceHolder.FindControl("chk" + activity.Replace(" ", "")) as CheckBox;
                         }                       
-                        if (chkBox2.Checked)
+                        if (chkBox.Checked)
                         {
-                            selectedActivityIds.Add(chkBox2.ID);
-                            selectedActivityNames.Add(chkBox2.Text);
+                            selectedActivityIds.Add(chkBox.ID);
+                            selectedActivityNames.Add(chkBox.Text);
                         }
                     }
 

@@ -112,8 +112,8 @@ namespace GarviVan
                 Debug.WriteLine("Test1");
                 GridViewRow row = GridView1.Rows[e.RowIndex];
                 
-                string UserId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
-                string WorkshopName = (row.FindControl("txtWorkshopName") as TextBox).Text;
+                string EmployeeId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
+                string EmployeeName = (row.FindControl("txtWorkshopName") as TextBox).Text;
                 string MobileNumber = (row.FindControl("txtMobileNo") as TextBox).Text;
                 string EmailId = (row.FindControl("txtEmailId") as TextBox).Text;
                 string Location = (row.FindControl("txtLocation") as TextBox).Text;
@@ -125,8 +125,8 @@ namespace GarviVan
                 cmdUpdate.Connection = sqlConnection;
 
                 sqlConnection.Open();
-                cmdUpdate.Parameters.AddWithValue("@EmployeeId", UserId);
-                cmdUpdate.Parameters.AddWithValue("@EmployeeName", WorkshopName);
+                cmdUpdate.Parameters.AddWithValue("@EmployeeId", EmployeeId);
+                cmdUpdate.Parameters.AddWithValue("@EmployeeName", EmployeeName);
                 cmdUpdate.Parameters.AddWithValue("@MobileNo", MobileNumber);
                 cmdUpdate.Parameters.AddWithValue("@EmailId", EmailId);
                 cmdUpdate.Parameters.AddWithValue("@Location", Location);
@@ -175,13 +175,13 @@ namespace GarviVan
         protected void OnRowDeleting(object sender, GridViewDeleteEventArgs e)
         {
             //Get the Id of the employee to be deleted
-            string WorkshopId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
+            string EmployeeId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
 
             using (SqlConnection con = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["connectionString"].ConnectionString))
             {
                 SqlCommand cmd = new SqlCommand("DeleteEmployeeDetails", con);
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
-                cmd.Parameters.AddWithValue("@EmployeeId", WorkshopId);
+                cmd.Parameters.AddWithValue("@EmployeeId", EmployeeId);
                 cmd.Connection = con;
                 con.Open();
                 cmd.ExecuteNonQuery();

@@ -115,7 +115,7 @@ namespace GarviVan
 
             GridViewRow row = GridView1.Rows[e.RowIndex];
 
-            string UserId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
+            string WorkshopId = GridView1.DataKeys[e.RowIndex].Values[0].ToString();
             string WorkshopName = (row.FindControl("txtWorkshopName") as TextBox).Text;
             string MobileNumber = (row.FindControl("txtMobileNo") as TextBox).Text;
             string EmailId = (row.FindControl("txtEmailId") as TextBox).Text;
@@ -126,7 +126,7 @@ namespace GarviVan
             string country = (row.FindControl("txtCountry") as TextBox).Text;
             SqlCommand cmdUpdate = new SqlCommand("UpdateWorkshopDetails", sqlConnection);
             cmdUpdate.CommandType = System.Data.CommandType.StoredProcedure;
-            cmdUpdate.Parameters.AddWithValue("@WorkshopId", UserId);
+            cmdUpdate.Parameters.AddWithValue("@WorkshopId", WorkshopId);
             cmdUpdate.Parameters.AddWithValue("@WorkshopName", WorkshopName);
             cmdUpdate.Parameters.AddWithValue("@MobileNo", MobileNumber);
             cmdUpdate.Parameters.AddWithValue("@EmailId", EmailId);

@@ -23,7 +23,7 @@ namespace GarviVan
             else
             {
                 bool hasUpperCase = false;
-                bool hasLowerCase, hasNumber, hasSpecialBytes;
+                bool hasLowerCase, hasNumber, hasSpecialCharacter;
                 foreach (var item in data)
                 {
                     if (item >= 'A' && item <= 'Z')
@@ -71,9 +71,9 @@ namespace GarviVan
                         else
                         {
 
-                            hasSpecialBytes = false;
-                            hasSpecialBytes = HasSpecialCharacters(data);
-                            if (!hasSpecialBytes)
+                            hasSpecialCharacter = false;
+                            hasSpecialCharacter = HasSpecialCharacters(data);
+                            if (!hasSpecialCharacter)
                             {
                                 chk_Pass = true;
                             }
