@@ -19,8 +19,6 @@ namespace GarviVan
                 {
                     System.Diagnostics.Debug.WriteLine("Toast");
                     System.Diagnostics.Debug.WriteLine("Role:"+Session["role"].ToString());
-                    string toastrMessage = Session["toastrMessage"].ToString();
-                    string strScript = "alert('" + toastrMessage + "');";
                     ClientScript.RegisterStartupScript(GetType(), "toastr_message", "toastr.error('You donot have permission to access the page, login again with proper credential','Failed',{positionClass: 'toast-center-center'}); ", true);
                     Session["toastrMessage"] = null;
                 }

@@ -180,16 +180,11 @@ namespace GarviVan
 
 
 
-                    string arguments = "\"" + subfolderPath.TrimEnd('\\') + "\"";
-                    ExternalProcess.StartInfo.Arguments = arguments;
+                    ExternalProcess.StartInfo.Arguments = "\"" + subfolderPath.TrimEnd('\\') + "\"";
                     Debug.WriteLine("Destination Folder:" + ExternalProcess.StartInfo.Arguments);
 
 
                     ExternalProcess.StartInfo.UseShellExecute = false;
-                    ExternalProcess.StartInfo.RedirectStandardOutput = true;
-                    ExternalProcess.StartInfo.RedirectStandardError = true;
-                    ExternalProcess.EnableRaisingEvents = true;
-
                     ExternalProcess.StartInfo.RedirectStandardOutput = true;
                     ExternalProcess.StartInfo.RedirectStandardError = true;
                     ExternalProcess.EnableRaisingEvents = true;
@@ -223,8 +218,6 @@ namespace GarviVan
 
 
                         string upload_status = "";
-
-                        string dataset_name = this.dataset_name;
 
                         //Get the service account key
                         string keyfile = HostingEnvironment.MapPath("~/firebase-service-account-key.json");

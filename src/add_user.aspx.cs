@@ -70,8 +70,7 @@ namespace GarviVan
                         }
                         else
                         {
-                            bool spl_char = false;
-                            spl_char = HasSpecialCharacters(passwd);
+                            bool spl_char = HasSpecialCharacters(passwd);
                             if (!spl_char)
                             {
                                 chk_Pass = true;

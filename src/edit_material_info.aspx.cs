@@ -255,9 +255,8 @@ namespace GarviVan
                         {
                             savedChoices = reader.GetString(0);
                             //Add result to list
-                            List<string> dividedValues = new List<string>();
                             //Ref: https://learn.microsoft.com/en-us/dotnet/api/system.linq.enumerable.tolist?view=net-7.0 ;
-                            dividedValues = savedChoices.Split(',').ToList();
+                            List<string> dividedValues = savedChoices.Split(',').ToList();
                             ContentPlaceHolder contentPlaceHolder = (ContentPlaceHolder)Page.Master.FindControl("ContentPlaceHolder1");
 
                             if (contentPlaceHolder != null)

@@ -137,11 +137,7 @@ namespace GarviVan
                                                 }
                                             }
                                         }
-                                        string builder = string.Join("<br/>", resultList);
-
-
-
-                                        row["live_parameter_json"] = builder;
+                                        row["live_parameter_json"] = string.Join("<br/>", resultList);
 
                                     }
                                     this.GridView1.DataSource = dt;

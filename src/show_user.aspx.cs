@@ -71,7 +71,6 @@ namespace GarviVan
                         else
                         {
 
-                            hasSpecialCharacter = false;
                             hasSpecialCharacter = HasSpecialCharacters(data);
                             if (!hasSpecialCharacter)
                             {
@@ -226,7 +225,6 @@ namespace GarviVan
                     if ((e.Row.RowState == DataControlRowState.Edit) || ((e.Row.RowState.ToString() == "Alternate, Edit")))
                     {
 
-                        int iIndex = 0;
                         foreach (TableCell td in e.Row.Cells)
                         {
                             if (e.Row.Cells.GetCellIndex(td) == 6)//Edit Column
@@ -237,14 +235,12 @@ namespace GarviVan
                                 ((ImageButton)e.Row.Cells[6].Controls[2]).ToolTip = "CANCEL EDIT";
 
                             }
-                            iIndex++;
                         }
 
                     }
                     else
                     {
 
-                        int iIndex = 0;
                         foreach (TableCell td in e.Row.Cells)
                         {
                             if (e.Row.Cells.GetCellIndex(td) == 6)//Edit Column
@@ -255,7 +251,6 @@ namespace GarviVan
                                 ((ImageButton)e.Row.Cells[6].Controls[2]).ToolTip = "CHANGE STATUS TO ACTIVE/INACTIVE";
 
                             }
-                            iIndex++;
                         }
 
                     }
